@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using VpnClient.Utilities;
+using VpnClient.ViewModel;
+using VpnClient.CustomUserControls;
+using VpnClient.Wpf.CustomWindows;
+
+namespace VpnClient.Commands
+{
+    public class AddProxyCommand : CommandBase
+    {
+        private ProxyListUC winProxy;
+        private ProxyDetailUC ucDetialProxy;
+
+        public AddProxyCommand(ProxyListUC proxyList, ProxyDetailUC proxyDetailUC)
+        {
+            winProxy = proxyList;
+            ucDetialProxy = proxyDetailUC;
+        }
+
+
+
+        public override bool CanExecute(object parameter)
+        {
+            return parameter != null;
+        }
+
+        /// <summary>
+        /// The parameter is five values: address, port, username, password and id. An empty id adds
+        /// a new proxy with a fresh Guid; any other id edits the proxy with that id.
+        /// </summary>
+        public override void Execute(object parameter)
+        {
+            object[] obj = (object[])parameter;
+            if ((obj[4] as string) == "")//them
+            {
+                try
+                {
+                    MyProxy proxy = new MyProxy()
+                    {
+                        Address = obj[0].ToString(),
+                        Port = int.Parse(obj[1].ToString()),
+                        Username = obj[2].ToString(),
+                        Password = obj[3].ToString(),
+                        Id = Guid.NewGuid().ToString()
+                    };
+
+                    List<MyProxy> proxies = ProxyMethods.GetProxies();
+                    ProxyMethods.AddProxy(proxy, proxies);
+                    winProxy.ListBoxProxy.ItemsSource = proxies;
+
+                    // The new proxy becomes the current one, though only the edit branch writes it
+                    // with SaveProxy.
+                    winSplash.myProxy = proxy;
+                }
+                catch (Exception)
+                {
+                }
+            }
+            else//sua
+            {
+                try
+                {
+                    MyProxy proxy = new MyProxy()
+                    {
+                        Address = obj[0].ToString(),
+                        Port = int.Parse(obj[1].ToString()),
+                        Username = obj[2].ToString(),
+                        Password = obj[3].ToString(),
+                        Id = obj[4].ToString()
+                    };
+
+                    List<MyProxy> proxies = ProxyMethods.GetProxies();
+                    ProxyMethods.UpdateProxy(proxy, proxies);
+                    ProxyMethods.SaveProxy(proxy);
+                    winProxy.ListBoxProxy.ItemsSource = proxies;
+                    winSplash.myProxy = proxy;
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            // Runs after both branches, whether or not the save succeeded.
+            winProxy.DialogHostDetail.IsOpen = false;
+            ucDetialProxy.TextBoxAddress.Clear();
+            ucDetialProxy.TextBoxPassword.Clear();
+            ucDetialProxy.TextBoxPort.Clear();
+            ucDetialProxy.TextBoxUserName.Clear();
+        }
+    }
+}

@@ -1,0 +1,55 @@
+namespace VpnClient.CustomUserControls
+{
+    using System.ComponentModel;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Input;
+    using VpnClient.Wpf.CustomWindows;
+    using VpnClient.Wpf.Vpns;
+    using VpnClient.Utilitis;
+
+    /// <summary>
+    /// Description for DomainFilterUC.
+    /// </summary>
+    public partial class DomainFilterUC : UserControl
+    {
+        /// <summary>
+        /// Initializes a new instance of the DomainFilterUC class.
+        /// </summary>
+        public DomainFilterUC()
+        {
+            this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// Replaces the menu of every open winIndex window with a new SettingUC and hides its
+        /// full-screen grid. If no winIndex window is open, nothing changes.
+        /// </summary>
+        private void BtnBack_Click(object sender, RoutedEventArgs e)
+        {
+            foreach (Window f in Application.Current.Windows)
+            {
+                if (f.GetType()==typeof(VpnClient.Wpf.CustomWindows.winIndex))
+                {
+                    winIndex index = (winIndex)f;
+                    index.GridMenu.Children.Clear();
+                    index.GridMenu.Children.Add(new VpnClient.Wpf.CustomUserControls.SettingUC());
+                    index.GridFull.Visibility = Visibility.Collapsed;
+                }
+
+            }
+        }
+
+        private void TabItemChangeURL_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        private void TabItemProxy_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // A new ProxyListUC is built on every press. Only its Content is moved into the tab,
+            // and the ProxyListUC itself is dropped.
+            ProxyListUC a = new ProxyListUC();
+            TabItemProxy.Content = a.Content;
+        }
+    }
+}

@@ -1,0 +1,460 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Imaging;
+using System.Windows.Threading;
+using VpnClient.Properties;
+using VpnClient.Utilitis;
+using VpnClient.ViewModel;
+using VpnClient.Wpf.CustomWindows;
+using Vpns;
+
+namespace VpnClient.Wpf.CustomUserControls
+{
+    /// <summary>
+    /// Interaction logic for ServerCountryUC.xaml
+    /// </summary>
+    public partial class ServerCountryUc : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// Static, so it is shared by every instance of this control.
+        /// </summary>
+        public static bool IsClickOnPing;
+        private bool isProccesd = false;
+        private int offset = 0;
+        List<DispatcherTimer> dispatcherTimers;
+        public ServerCountryUc()
+        {
+            // The two log lines bracket InitializeComponent and so time the XAML load.
+            PublicClass.Log(PublicClass.GetCurrentDirectori() + "\\logVpnWelvitro.txt", "Running ServerCountryUC Time:" + DateTime.Now);
+
+            InitializeComponent();
+
+            PublicClass.Log(PublicClass.GetCurrentDirectori() + "\\logVpnWelvitro.txt", "Runed ServerCountryUC Time:" + DateTime.Now);
+
+            dispatcherTimers = new List<DispatcherTimer>();
+        }
+
+        private void ListBoxCountry_Selected(object sender, RoutedEventArgs e)
+        {
+            // isProccesd is set by a row click that has already applied the server. The next
+            // SelectionChanged is then skipped once and the flag cleared, so the choice is not
+            // saved twice. A ping click also sets it, so the selection change that follows that
+            // click is skipped too.
+            if (!isProccesd)
+            {
+                // SelectedItem holds a whole list, and only its first entry is used, so the list
+                // must not be empty. At most one of the two casts succeeds.
+                List<Server> list = ListBoxCountry.SelectedItem as List<Server>;
+                if (list != null)
+                {
+                    BitmapImage img = new BitmapImage(list[0].countery_icon);
+                    Application.Current.Resources["IconServerCountry"] = img;
+                    Application.Current.Resources["StrServerAdress"] = list[0].address;
+                    Application.Current.Resources["StrPreShareKey"] = list[0].presharekey;
+                    // The TCP config wins. The UDP one is used only when TCP is null.
+                    if (list[0].tcp_openvpn == null)
+                        Settings.Default.CfgOpenVpn = list[0].udp_openvpn;
+                    else
+                        Settings.Default.CfgOpenVpn = list[0].tcp_openvpn;
+                    // Both language names are always stored. En only decides which one goes into
+                    // ServerName and the shown country.
+                    if (Settings.Default.En)
+                    {
+                        Settings.Default.ServerName = list[0].ipName.ToUpper();
+                        Settings.Default.ServerNameEn = list[0].ipName.ToUpper();
+                        Settings.Default.ServerNameFa = list[0].perIpName;
+                        Application.Current.Resources["StrServerCountry"] = list[0].ipName.ToUpper();
+                    }
+                    else
+                    {
+                        Settings.Default.ServerName = list[0].perIpName;
+                        Settings.Default.ServerNameFa = list[0].perIpName;
+                        Settings.Default.ServerNameEn = list[0].ipName.ToUpper();
+                        Application.Current.Resources["StrServerCountry"] = list[0].perIpName;
+                    }
+                    // A regular server resets the Binance protocol to "0".
+                    Settings.Default.BinanceProtocol = "0";
+                    Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(list[0].countery_icon.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
+                    Settings.Default.PresharedKey = list[0].presharekey;
+                    Settings.Default.ServerAddres = list[0].address;
+                    Settings.Default.Save();
+
+                    Application.Current.Resources["StrPortShadowsocks"] = list[0].port_shadowsocks;
+                    Application.Current.Resources["StrPasswordShadowsocks"] = list[0].password_shadowsocks;
+                    Application.Current.Resources["StrObfsShadowsocks"] = list[0].obfs_shadowsocks;
+                    Application.Current.Resources["StrEncryptionShadowsocks"] = list[0].encryption_shadowsocks;
+                    Application.Current.Resources["StrssrLinkShadowsocks"] = list[0].ssrlink_shadowsocks;
+
+                    Settings.Default.SSRPort = list[0].port_shadowsocks;
+                    Settings.Default.SSRLink = list[0].ssrlink_shadowsocks;
+                    Settings.Default.SSRPassword = list[0].password_shadowsocks;
+                    Settings.Default.SSREncription = list[0].encryption_shadowsocks;
+                    Settings.Default.SSROBFS = list[0].obfs_shadowsocks;
+
+                    // Returns to the main view and stops all ping timers.
+                    BtnBack_Click(null, null);
+                }
+                List<BinanceServer> list2 = ListBoxCountry.SelectedItem as List<BinanceServer>;
+                if (list2 != null)
+                {
+                    // Outside Binance mode, the previously saved BinanceProtocol is left
+                    // unchanged.
+                    if (Settings.Default.ServerType == "Binance")
+                    {
+                        string NewProtocol = winIndex.GetCorrectedProtocolName(list2[0].name_protocol);
+                        Application.Current.Resources["StrBinaceNameProtocol"] = NewProtocol;
+                        Settings.Default.BinanceProtocol = NewProtocol;
+                    }
+                    BitmapImage img = new BitmapImage(list2[0].Photoserver);
+                    Application.Current.Resources["IconServerCountry"] = img;
+                    Application.Current.Resources["StrServerAdress"] = list2[0].ip;
+                    Application.Current.Resources["StrPreShareKey"] = list2[0].presharekey;
+                    if (list2[0].tcp_openvpn == null)
+                        Settings.Default.CfgOpenVpn = list2[0].udp_openvpn;
+                    else
+                        Settings.Default.CfgOpenVpn = list2[0].tcp_openvpn;
+                    if (Settings.Default.En)
+                    {
+                        Settings.Default.ServerName = list2[0].eng_nameserver.ToUpper();
+                        Settings.Default.ServerNameEn = list2[0].eng_nameserver.ToUpper();
+                        Settings.Default.ServerNameFa = list2[0].per_nameserver;
+                        Application.Current.Resources["StrServerCountry"] = list2[0].eng_nameserver.ToUpper();
+                    }
+                    else
+                    {
+                        Settings.Default.ServerName = list2[0].per_nameserver;
+                        Settings.Default.ServerNameFa = list2[0].per_nameserver;
+                        Settings.Default.ServerNameEn = list2[0].eng_nameserver.ToUpper();
+                        Application.Current.Resources["StrServerCountry"] = list2[0].per_nameserver;
+                    }
+                    Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(list2[0].Photoserver.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
+                    Settings.Default.PresharedKey = list2[0].presharekey;
+                    Settings.Default.ServerAddres = list2[0].ip;
+                    Settings.Default.Save();
+                    BtnBack_Click(null, null);
+                }
+            }
+            else
+            {
+                isProccesd = false;
+            }
+        }
+
+        private void ServerRowUC_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            ServerRowUC obj = sender as ServerRowUC;
+            // Cleared first, so a sender that is not a ServerRowUC never blocks the next
+            // SelectionChanged.
+            isProccesd = false;
+            if (obj != null)
+            {
+                isProccesd = true;
+                // In ping mode the click only refreshes this row's latency and does not select the
+                // server. The static flag is then cleared, so the next click selects.
+                if (IsClickOnPing)
+                {
+                    GetPing(obj.AddressServer, sender);
+                    IsClickOnPing = false;
+                }
+                else
+                {
+                    IsClickOnPing = false;
+                    BitmapImage img;
+                    // A row with ImgRow set is a regular server. Otherwise the Binance fields
+                    // ending in B are used, and the corrected protocol name is stored whatever the
+                    // ServerType.
+                    if (obj.ImgRow != null)
+                    {
+                        img = new BitmapImage(obj.ImgRow);
+                        Application.Current.Resources["StrServerAdress"] = obj.AddressServer;
+                        if (Settings.Default.En)
+                        {
+                            Settings.Default.ServerName = obj.TxtHiddenEn.ToUpper();
+                            Settings.Default.ServerNameEn = obj.TxtHiddenEn.ToUpper();
+                            Settings.Default.ServerNameFa = obj.TxtHiddenFa;
+                            Application.Current.Resources["StrServerCountry"] = obj.TxtHiddenEn.ToUpper();
+                        }
+                        else
+                        {
+                            Settings.Default.ServerName = obj.TxtHiddenFa;
+                            Settings.Default.ServerNameFa = obj.TxtHiddenFa;
+                            Settings.Default.ServerNameEn = obj.TxtHiddenEn.ToUpper();
+                            Application.Current.Resources["StrServerCountry"] = obj.TxtHiddenFa;
+                        }
+                        Settings.Default.BinanceProtocol = "0";
+                        Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(obj.ImgRow.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
+                        Settings.Default.PresharedKey = obj.PreSharedKey;
+                        Settings.Default.ServerAddres = obj.AddressServer;
+                        Settings.Default.PresharedKey = obj.PreSharedKey;
+                    }
+                    else
+                    {
+                        img = new BitmapImage(obj.ImgRowB);
+                        Application.Current.Resources["StrServerAdress"] = obj.IpServerB;
+                        if (Settings.Default.En)
+                        {
+                            Settings.Default.ServerName = obj.NameServerEnB.ToUpper();
+                            Settings.Default.ServerNameEn = obj.NameServerEnB.ToUpper();
+                            Settings.Default.ServerNameFa = obj.NameServerFaB;
+                            Application.Current.Resources["StrServerCountry"] = obj.NameServerEnB.ToUpper();
+                        }
+                        else
+                        {
+                            Settings.Default.ServerName = obj.NameServerFaB;
+                            Settings.Default.ServerNameFa = obj.NameServerFaB;
+                            Settings.Default.ServerNameEn = obj.NameServerEnB.ToUpper();
+                            Application.Current.Resources["StrServerCountry"] = obj.NameServerFaB;
+                        }
+                        Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(obj.ImgRowB.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
+                        Settings.Default.ServerAddres = obj.IpServerB;
+                        Settings.Default.PresharedKey = obj.PreSharedKey;
+                        string NewProtocol = winIndex.GetCorrectedProtocolName(obj.ProtocolNameB);
+                        Application.Current.Resources["StrBinaceNameProtocol"] = NewProtocol;
+                        Settings.Default.BinanceProtocol = NewProtocol;
+                    }
+
+                    Application.Current.Resources["StrPortShadowsocks"] = obj.SSRPort;
+                    Application.Current.Resources["StrPasswordShadowsocks"] = obj.SSRPassword;
+                    Application.Current.Resources["StrObfsShadowsocks"] = obj.SSrOBFS;
+                    Application.Current.Resources["StrEncryptionShadowsocks"] = obj.SSREncription;
+                    Application.Current.Resources["StrssrLinkShadowsocks"] = obj.SSRLink;
+
+                    Settings.Default.SSRPort = obj.SSRPort;
+                    Settings.Default.SSRLink = obj.SSRLink;
+                    Settings.Default.SSRPassword = obj.SSRPassword;
+                    Settings.Default.SSREncription = obj.SSREncription;
+                    Settings.Default.SSROBFS = obj.SSrOBFS;
+
+                    Application.Current.Resources["IconServerCountry"] = img;
+                    if (obj.ConfigOpenVpnTcp == null)
+                        Settings.Default.CfgOpenVpn = obj.ConfigOpenVpnUdp;
+                    else
+                        Settings.Default.CfgOpenVpn = obj.ConfigOpenVpnTcp;
+                    Settings.Default.Save();
+                    BtnBack_Click(null, null);
+                }
+            }
+        }
+
+        private void BtnBack_Click(object sender, RoutedEventArgs e)
+        {
+            winIndexStatic.GridMenu.Children.Clear();
+            winIndexStatic.GridFull.Visibility = Visibility.Visible;
+            Application.Current.Resources["Delay"] = 50d;
+
+            // The timers are stopped but stay in the list. A started DispatcherTimer keeps
+            // ticking, and so keeps pinging, after the view is gone unless it is stopped.
+            foreach (DispatcherTimer timer in dispatcherTimers)
+            {
+                timer.Stop();
+            }
+        }
+
+        private void ListBoxCountry_SourceUpdated(object sender, DataTransferEventArgs e)
+        {
+        }
+
+        private async void ServerRow_Loaded(object sender, RoutedEventArgs e)
+        {
+            // UpdateUi runs on a pool thread. Every control access in it goes through
+            // Dispatcher.Invoke, because WPF controls may only be touched on their own thread.
+            await Task.Run(() => UpdateUi(sender));
+        }
+
+
+        private void UpdateUi(object sender)
+        {
+            PublicClass.Log(PublicClass.GetCurrentDirectori() + "\\logVpnWelvitro.txt", "Runed UpdatedUiServerCountry Time:" + DateTime.Now);
+
+            // Each loaded row adds 40 to offset. When the row of the saved server is reached, the
+            // list scrolls to offset - 35 and the count restarts at 0. Example: if the saved
+            // server is the third row loaded, offset is 120 and the scroll ends at 85.
+            offset += 40;
+            ServerRowUC Rowserver=null;
+
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                Rowserver = (ServerRowUC)sender;
+                if (Settings.Default.En)
+                {
+                    ((ServerRowUC)sender).TxtRow2 = "";
+                    ((ServerRowUC)sender).NameServerFaB = "";
+                }
+                else
+                {
+                    ((ServerRowUC)sender).TxtRow = "";
+                    ((ServerRowUC)sender).NameServerEnB = "";
+                }
+                // Highlights the row of the saved server, matching either a regular address or a
+                // Binance IP.
+                if (Settings.Default.ServerAddres == ((ServerRowUC)sender).AddressServer || Settings.Default.ServerAddres == ((ServerRowUC)sender).IpServerB)
+                {
+                    ((ServerRowUC)sender).bgColor = Application.Current.Resources["SolidColorOverlay"] as System.Windows.Media.SolidColorBrush;
+                    ((ServerRowUC)sender).isChbChecked = Visibility.Visible;
+
+                
+                    GoDownWithAnmation();
+                    offset = 0;
+                }
+
+                // Rows with no AddressServer are pinged through IpServerB instead. Both timers are
+                // set up the same way.
+                if (Rowserver.AddressServer != null)
+                {
+                    // The timer is created inside Dispatcher.Invoke so it belongs to the UI
+                    // dispatcher. A DispatcherTimer ticks on the thread that created it, and a
+                    // pool thread has no running dispatcher. Each row gets its own timer,
+                    // repeating every 2 seconds, and it is kept in dispatcherTimers so
+                    // BtnBack_Click can stop it.
+                    DispatcherTimer dispatcherTimer = new DispatcherTimer
+                    {
+                        Interval = TimeSpan.FromSeconds(2)
+                    };
+                    dispatcherTimer.Tick += (s, p) =>
+                    {
+                        GetPing(Rowserver.AddressServer, Rowserver);
+                    };
+                    dispatcherTimers.Add(dispatcherTimer);
+                    dispatcherTimer.Start();
+                }
+                else
+                {
+                    DispatcherTimer dispatcherTimer = new DispatcherTimer()
+                    {
+                        Interval = TimeSpan.FromSeconds(2)
+                    };
+                    dispatcherTimer.Tick += (s, p) =>
+                    {
+                        GetPing(Rowserver.IpServerB, Rowserver);
+                    };
+                    dispatcherTimers.Add(dispatcherTimer);
+                    dispatcherTimer.Start();
+                }
+            });
+
+        }
+
+        public async static void GetPing(string address, object obj)
+        {   
+            var PING = await PublicClass.Ping(address);
+            var pingTime = PING;
+            var lst = GetChartPercent(pingTime);
+            // Invoke puts the control updates on the UI thread, whatever thread the await resumed
+            // on. obj must be a ServerRowUC, or the cast throws inside the dispatcher call.
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                    ((ServerRowUC)obj).TxtPing = pingTime.ToString() + " ms";
+                    ((ServerRowUC)obj).Chart.ColorBrush = lst[0];
+                    ((ServerRowUC)obj).Chart.ColorBrush2 = lst[1];
+                    ((ServerRowUC)obj).Chart.ColorBrush3 = lst[2];
+                    ((ServerRowUC)obj).Chart.ColorBrush4 = lst[3];
+                    ((ServerRowUC)obj).TextBlockPing.Visibility = Visibility.Visible;
+                    ((ServerRowUC)obj).Chart.Visibility = Visibility.Visible;
+            });
+        }
+
+        private void ListBoxCountry_Loaded(object sender, RoutedEventArgs e)
+        {
+            winIndexStatic.CardProgressBar.Visibility = Visibility.Hidden;
+        }
+
+        /// <summary>
+        /// Always returns exactly four brushes, one per chart bar, because every long falls into
+        /// one branch; GetPing relies on this when it reads indexes 0 to 3. A value of 0 gives no
+        /// #42a5f5 bars, 1 to 150 gives four, 151 to 300 gives three, and above 300 gives one.
+        /// Negative values fall into the &lt;= 150 branch. Example: 180 gives three #42a5f5 brushes
+        /// and one #c9ddc5.
+        /// </summary>
+        public static List<SolidColorBrush> GetChartPercent(long ping)
+        {
+            var list = new List<SolidColorBrush>();
+            if (ping == 0) {
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+            }
+            else if (ping <= 150) { /* عالی  */
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+            }
+            else if (ping > 150 && ping <= 200) { /* خوب */
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+            }
+            else if (ping > 200 && ping <= 300)
+            {  /* متوسط */
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+            }
+            else if (ping > 300) {
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#42a5f5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+                list.Add(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#c9ddc5")));
+            }
+            return list;
+        }
+
+        private void ServerRow_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+        void GoDownWithAnmation()
+        {
+            // Always starts from offset 0 rather than the current scroll position, and runs for 2
+            // seconds.
+            DoubleAnimation ani = new DoubleAnimation(0, (offset - 35), new Duration(TimeSpan.FromSeconds(2)));
+            myScroll.BeginAnimation(MyScrollViewer.MyOffsetProperty, ani);
+        }
+        private void myScroll_MouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            // The original event is marked handled so it stops routing. A copy with the same
+            // device, timestamp and delta is raised on myScroll.
+            e.Handled = true;
+            MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+            eventArg.RoutedEvent = MouseWheelEvent;
+            eventArg.Source = e.Source;
+            myScroll.RaiseEvent(eventArg);
+        }
+
+    }
+
+    public class MyScrollViewer : ScrollViewer
+    {
+        /// <summary>
+        /// ScrollViewer.VerticalOffset is read-only and cannot be animated. This animatable
+        /// property passes each new value to ScrollToVerticalOffset through onChanged.
+        /// </summary>
+        public static readonly DependencyProperty MyOffsetProperty =
+            DependencyProperty.Register("MyOffset", typeof(Double), typeof(MyScrollViewer), new PropertyMetadata(onChanged));
+
+        /// <summary>
+        /// Reading returns the real VerticalOffset, not the stored MyOffset value. Setting only
+        /// scrolls and leaves the dependency property unchanged, so animations must target
+        /// MyOffsetProperty.
+        /// </summary>
+        public Double MyOffset
+        {
+            get { return (Double)GetValue(VerticalOffsetProperty); }
+            set { ScrollToVerticalOffset(value); }
+        }
+
+        private static void onChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((MyScrollViewer)d).MyOffset = (Double)e.NewValue;
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using DotRas;
+using System;
+using System.Threading.Tasks;
+using VpnClient.Utilitis;
+using VpnClient.ViewModel;
+
+namespace VpnClient.Utilities
+{
+    [Flags]
+    public enum DeviceFiter
+    {
+        Default = 1,
+        Present = 2,
+        AllClasses = 4,
+        Profile = 8,
+        DeviceInterface = 0x10
+    }
+
+    public delegate void ConnectionChangedEvent(bool connected);
+    public delegate void ConnectionChangedEventCiscoNew(bool connected);
+
+    public delegate void ConnectionStatusChanged(string status);
+    public delegate void ConnectionStatusChangedCiscoNew(string status);
+
+}
+
+namespace VpnClient.Utilitis
+{
+    public static class Vpns
+    {
+        public static Task CreateVpnAsync(string serverAdrress, string serverPreSharedKey, string StrrasVpnStrategy)
+        {
+            return Task.Run(() =>
+            {
+          
+                RasVpnStrategy nothing = GetStrategy(StrrasVpnStrategy);
+
+
+                if (System.IO.File.Exists(@"C:\ProgramData\Microsoft\Network\Connections\Pbk\rasphone.pbk"))
+                {
+                    System.IO.File.Delete(@"C:\ProgramData\Microsoft\Network\Connections\Pbk\rasphone.pbk");
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                    string vpnName = "ZalsaTiaVpn";
+                    string vpnServer = serverAdrress;
+                    string userVpnPass = serverPreSharedKey;
+                    RasPhoneBook rasPhoneBook = new RasPhoneBook();
+                    rasPhoneBook.Open();
+                    RasEntry vpnEntry = RasEntry.CreateVpnEntry(vpnName, vpnServer, nothing, RasDevice.Create(vpnName, RasDeviceType.Vpn), true);
+                         
+                    vpnEntry.Options.UsePreSharedKey = true;
+                    vpnEntry.Options.UseLogOnCredentials = true;
+                    vpnEntry.Options.RequirePap = true;
+                    vpnEntry.Options.ReconnectIfDropped = true;
+                    vpnEntry.Options.ShowDialingProgress = false;
+                    rasPhoneBook.Entries.Add(vpnEntry);
+                    vpnEntry.UpdateCredentials(RasPreSharedKey.Client, userVpnPass);
+                    vpnEntry.Options.RequirePap = true;
+                           
+                    bool newEntry = vpnEntry.Update();
+                }
+                else
+                {
+                    string vpnName = "ZalsaTiaVpn";
+                    string vpnServer = serverAdrress;
+                    string userVpnPass = serverPreSharedKey;
+                    RasPhoneBook rasPhoneBook = new RasPhoneBook();
+                    rasPhoneBook.Open();
+                    RasEntry vpnEntry = RasEntry.CreateVpnEntry(vpnName, vpnServer, nothing, RasDevice.Create(vpnName, RasDeviceType.Vpn), true);
+                    vpnEntry.Options.ReconnectIfDropped = true;
+                    vpnEntry.Options.UsePreSharedKey = true;
+                    vpnEntry.Options.UseLogOnCredentials = true;
+                    vpnEntry.Options.RequirePap = true;
+               
+                    rasPhoneBook.Entries.Add(vpnEntry);
+                    vpnEntry.UpdateCredentials(RasPreSharedKey.Client, userVpnPass);
+                    vpnEntry.Options.RequirePap = true;
+                           
+                    bool newEntry = vpnEntry.Update();
+                }
+
+            });
+        }
+
+        private static RasVpnStrategy GetStrategy(string StrvpnStrategy)
+        {
+            RasVpnStrategy nothing = RasVpnStrategy.Default;
+            if (StrvpnStrategy == ConfigType.Config.VpnOnly.ToString())
+            {
+                nothing = RasVpnStrategy.L2tpOnly;
+            }
+            else if (StrvpnStrategy == ConfigType.Config.L2tpOnly.ToString())
+            {
+                nothing = RasVpnStrategy.PptpOnly;
+            }
+            else if (StrvpnStrategy == ConfigType.Config.Ikev2Only.ToString())
+            {
+                nothing = RasVpnStrategy.IkeV2First;
+            }
+            else if (StrvpnStrategy == ConfigType.Config.SstpOnly.ToString())
+            {
+                nothing = RasVpnStrategy.L2tpFirst;
+            }
+
+            return nothing;
+        }
+    }
+}
