@@ -25,7 +25,11 @@ namespace VpnClient.ViewModel
             OPENCONNECT,
             KERIO,
             SMART,
-            هوشمند
+            هوشمند,
+            VpnOnly,
+            L2tpOnly,
+            Ikev2Only,
+            SstpOnly
         };
     }
    

@@ -622,7 +622,7 @@ namespace VpnClient.Utilitis
             {
                 try
                 {
-                    return Dns.GetHostAddresses(RemovePortFromString(host))[0];
+                    return System.Net.Dns.GetHostAddresses(RemovePortFromString(host))[0];
                 }
                 catch (Exception)
                 {
