@@ -29,7 +29,9 @@ namespace VpnClient.ViewModel
             VpnOnly,
             L2tpOnly,
             Ikev2Only,
-            SstpOnly
+            SstpOnly,
+            Random,
+            AutoSelected
         };
     }
    

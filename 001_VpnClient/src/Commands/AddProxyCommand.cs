@@ -23,16 +23,16 @@ namespace VpnClient.Commands
 
         public override bool CanExecute(object parameter)
         {
-            return parameter != null;
+            return true;
         }
 
         /// <summary>
-        /// The parameter is five values: address, port, username, password and id. An empty id adds
-        /// a new proxy with a fresh Guid; any other id edits the proxy with that id.
+        /// The five values are read from the detail form: address, port, username, password and id.
+        /// An empty id adds a new proxy with a fresh Guid; any other id edits the proxy with that id.
         /// </summary>
         public override void Execute(object parameter)
         {
-            object[] obj = (object[])parameter;
+            object[] obj = { ucDetialProxy.TextBoxAddress.Text, ucDetialProxy.TextBoxPort.Text, ucDetialProxy.TextBoxUserName.Text, ucDetialProxy.TextBoxPassword.Text, ucDetialProxy.TxtId.Text };
             if ((obj[4] as string) == "")//them
             {
                 try
@@ -88,6 +88,7 @@ namespace VpnClient.Commands
             ucDetialProxy.TextBoxPassword.Clear();
             ucDetialProxy.TextBoxPort.Clear();
             ucDetialProxy.TextBoxUserName.Clear();
+            ucDetialProxy.TxtId.Text = "";
         }
     }
 }

@@ -32,6 +32,7 @@ namespace VpnClient.Commands
             ucDetialProxy.TextBoxPassword.Clear();
             ucDetialProxy.TextBoxPort.Clear();
             ucDetialProxy.TextBoxUserName.Clear();
+            ucDetialProxy.TxtId.Text = "";
             winProxy.DialogHostDetail.IsOpen = false;
         }
     }

@@ -22,8 +22,8 @@ namespace VpnClient.CustomUserControls
             {
                 TextBox.Text = Properties.Settings.Default.UrlApi;
             }
-            // ProxyListUC sets this flag to true, so whichever of the two pages was built last
-            // decides its value.
+            // ProxyListUC sets this flag to true; where both pages are built together
+            // (DomainFilterUC), the tab selected sets it afterwards.
             winBypassFilter.IsProxy = false;
             // NewUrl starts as the saved address, so it holds a value even if the text is never
             // edited.

@@ -5,7 +5,7 @@ namespace VpnClient.CustomUserControls
     using System.Windows.Controls;
     using System.Windows.Input;
     using VpnClient.Wpf.CustomWindows;
-    using VpnClient.Wpf.Vpns;
+    using static VpnClient.Wpf.Vpns;
     using VpnClient.Utilitis;
 
     /// <summary>
@@ -46,10 +46,16 @@ namespace VpnClient.CustomUserControls
 
         private void TabItemProxy_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // A new ProxyListUC is built on every press. Only its Content is moved into the tab,
-            // and the ProxyListUC itself is dropped.
-            ProxyListUC a = new ProxyListUC();
-            TabItemProxy.Content = a.Content;
+        }
+
+        /// <summary>
+        /// Both pages are built with this control, so their constructors cannot tell which tab is
+        /// shown; the selection does. Selection changes of the lists inside bubble up here too,
+        /// which only sets the same value again.
+        /// </summary>
+        private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            VpnClient.CustomWindows.winBypassFilter.IsProxy = ((TabControl)sender).SelectedItem == TabItemProxy;
         }
     }
 }

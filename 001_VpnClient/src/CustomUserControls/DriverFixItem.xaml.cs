@@ -3,7 +3,7 @@ namespace VpnClient.CustomUserControls
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Controls;
-    using VpnClient.Wpf.Vpns;
+    using static VpnClient.Wpf.Vpns;
 
     /// <summary>
     /// Description for DriverFixItem.

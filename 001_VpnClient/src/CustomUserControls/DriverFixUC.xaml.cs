@@ -8,7 +8,7 @@ namespace VpnClient.CustomUserControls
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Threading.Tasks;
-    using VpnClient.Wpf.Vpns;
+    using static VpnClient.Wpf.Vpns;
     using System.Windows.Interop;
     using VpnClient.Utilitis;
     using VpnClient.Utilities;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using VpnClient.CustomUserControls;
-using VpnClient.Wpf.Vpns;
+using static VpnClient.Wpf.Vpns;
 using VpnClient.Commands;
 
 namespace VpnClient.CustomUserControls

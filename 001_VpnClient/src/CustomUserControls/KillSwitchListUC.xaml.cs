@@ -39,7 +39,7 @@ namespace VpnClient.CustomUserControls
         /// <summary>
         /// Each entry is "name+++path". Lines without "+++" are skipped, and fields after the
         /// second are ignored. A missing file gives an empty list. The KillSwitchItem constructor
-        /// takes path first, then name.
+        /// takes name first, then path.
         /// </summary>
         public static List<KillSwitchItem> ReadkillSwitchApps()
         {
@@ -58,7 +58,7 @@ namespace VpnClient.CustomUserControls
                     {
                         var path = b[1];
                         var name = b[0];
-                        killApp.Add(new KillSwitchItem(path, name));
+                        killApp.Add(new KillSwitchItem(name, path));
                     }
                 }
             }

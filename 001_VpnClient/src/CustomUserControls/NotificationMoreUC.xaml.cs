@@ -5,13 +5,12 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Hardcodet.Wpf.TaskbarNotification.Interop;
-using VpnClient.Resources;
 using VpnClient.Wpf.CustomWindows;
 using VpnClient.Wpf.CustomUserControls;
 using System.Windows.Markup;
 using MaterialDesignThemes.Wpf;
 using System.Windows.Media;
-using VpnClient.Wpf.Vpns;
+using static VpnClient.Wpf.Vpns;
 
 #endregion
 namespace VpnClient.CustomUserControls

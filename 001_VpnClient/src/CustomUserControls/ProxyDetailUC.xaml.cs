@@ -2,8 +2,6 @@
 
 using System.Windows;
 using System.Windows.Controls;
-using VpnClient.Enums;
-using VpnClient.Resources;
 using VpnClient.Wpf.CustomUserControls;
 using VpnClient.Wpf.Pages;
 using System.Windows.Input;

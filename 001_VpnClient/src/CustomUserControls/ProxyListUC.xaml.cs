@@ -20,12 +20,13 @@ namespace VpnClient.CustomUserControls
 
         public ProxyListUC()
         {
-            InitializeComponent();
-            Refresh();
             // The static winProxy fields point the detail and item controls back at this page; the
-            // last page built wins.
+            // last page built wins. They are set first: the detail form built by InitializeComponent
+            // may read its commands, which keep the winProxy of that moment.
             ProxyDetailUC.winProxy = this;
             ProxyItemUC.winProxy = this;
+            InitializeComponent();
+            Refresh();
             winBypassFilter.IsProxy = true;
         }
 

@@ -25,7 +25,7 @@ namespace VpnClient.Wpf
 	/// Dials and polls the tunnels and switches the main window between connected, waiting and
 	/// disconnected. winIndexStatic must be set before any UI change runs.
 	/// </summary>
-	public static class Vpns
+	public static partial class Vpns
 	{
 		public static bool CISCOIsConnect = false;
 		/// <summary>

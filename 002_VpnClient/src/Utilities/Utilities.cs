@@ -12,6 +12,7 @@ namespace VpnClient.Utilities
         Default = 1,
         Present = 2,
         AllClasses = 4,
+        net = Present | AllClasses, // the present devices of every class, among them "Network adapters"
         Profile = 8,
         DeviceInterface = 0x10
     }
@@ -24,9 +25,9 @@ namespace VpnClient.Utilities
 
 }
 
-namespace VpnClient.Utilitis
+namespace VpnClient.Wpf
 {
-    public static class Vpns
+    public static partial class Vpns
     {
         public static Task CreateVpnAsync(string serverAdrress, string serverPreSharedKey, string StrrasVpnStrategy)
         {

@@ -250,7 +250,7 @@ namespace VpnClient.Utilitis
         {
 
             HttpToSocks5Proxy httpToSocks5Proxy = null;
-            RestClient restClient = new RestClient("https://accounts.example/api/snedCodeRecoveryAccount");
+            RestClient restClient = new RestClient(Properties.Settings.Default.UrlAccounts + "/api/snedCodeRecoveryAccount");
             restClient.Timeout = TimeOut;
             RestRequest request = new RestRequest(Method.POST);
             request.AlwaysMultipartFormData = true;
@@ -274,7 +274,7 @@ namespace VpnClient.Utilitis
         {
 
             HttpToSocks5Proxy httpToSocks5Proxy = null;
-            RestClient restClient = new RestClient("https://accounts.example/api/recoveryAccount");
+            RestClient restClient = new RestClient(Properties.Settings.Default.UrlAccounts + "/api/recoveryAccount");
             restClient.Timeout = TimeOut;
             RestRequest request = new RestRequest(Method.POST);
             request.AlwaysMultipartFormData = true;
@@ -301,7 +301,7 @@ namespace VpnClient.Utilitis
         {
 
             HttpToSocks5Proxy httpToSocks5Proxy = null;
-            RestClient restClient = new RestClient("https://accounts.example/api/snedCodeUser");
+            RestClient restClient = new RestClient(Properties.Settings.Default.UrlAccounts + "/api/snedCodeUser");
             restClient.Timeout = TimeOut;
             RestRequest request = new RestRequest(Method.POST);
             request.AlwaysMultipartFormData = true;
@@ -326,7 +326,7 @@ namespace VpnClient.Utilitis
         {
 
             HttpToSocks5Proxy httpToSocks5Proxy = null;
-            RestClient restClient = new RestClient("https://accounts.example/api/jobUser");
+            RestClient restClient = new RestClient(Properties.Settings.Default.UrlAccounts + "/api/jobUser");
             restClient.Timeout = TimeOut;
             RestRequest request = new RestRequest(Method.POST);
             request.AlwaysMultipartFormData = true;
@@ -361,7 +361,7 @@ namespace VpnClient.Utilitis
         public static IRestResponse ValidationGetProfile(string urlApi, ViewModel.MyProxy myProxy, string username, string password, string token = "YOUR_API_TOKEN")
         {
             HttpToSocks5Proxy httpToSocks5Proxy = null;
-            RestClient restClient = new RestClient("https://accounts.example/api/getProfile");
+            RestClient restClient = new RestClient(Properties.Settings.Default.UrlAccounts + "/api/getProfile");
             restClient.Timeout = TimeOut;
             RestRequest request = new RestRequest(Method.POST);
             request.AlwaysMultipartFormData = true;
@@ -382,7 +382,7 @@ namespace VpnClient.Utilitis
         public static IRestResponse ValidationGetLogs(string urlApi, ViewModel.MyProxy myProxy, string username, string password, string token = "YOUR_API_TOKEN")
         {
             HttpToSocks5Proxy httpToSocks5Proxy = null;
-            RestClient restClient = new RestClient("https://accounts.example/api/logAccount");
+            RestClient restClient = new RestClient(Properties.Settings.Default.UrlAccounts + "/api/logAccount");
             restClient.Timeout = TimeOut;
             RestRequest request = new RestRequest(Method.POST);
             request.AlwaysMultipartFormData = true;
@@ -426,7 +426,7 @@ namespace VpnClient.Utilitis
         public static IRestResponse ValidationUpdateAccount(string urlApi, ViewModel.MyProxy myProxy, string username, string password, string token = "YOUR_API_TOKEN")
         {
             HttpToSocks5Proxy httpToSocks5Proxy = null;
-            RestClient restClient = new RestClient("https://accounts.example/api/updateUser");
+            RestClient restClient = new RestClient(Properties.Settings.Default.UrlAccounts + "/api/updateUser");
             restClient.Timeout = TimeOut;
             RestRequest request = new RestRequest(Method.POST);
             request.AlwaysMultipartFormData = true;

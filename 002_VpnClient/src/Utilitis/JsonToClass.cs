@@ -41,16 +41,16 @@ namespace VpnClient.Utilitis
                 JsonSerializer deserial = new JsonSerializer();
 
                 var msgHistory = deserial.Deserialize<List<ArrayServer>>(response);
-                // Groups the server lists by the Config_type of each list's first server, so each
-                // group key is one config type and each group holds whole server lists, not single
-                // servers.
-                var servers = msgHistory[0].serverlist.GroupBy(a => a[0].Config_type).ToList();
                 // The status compare is case-sensitive, so "true" or "TRUE" from the service
                 // counts as a failure.
                 if (msgHistory[0].status != "True")
                 {
                     return null;
                 }
+                // Groups the server lists by the Config_type of each list's first server, so each
+                // group key is one config type and each group holds whole server lists, not single
+                // servers.
+                var servers = msgHistory[0].serverlist.GroupBy(a => a[0].Config_type).ToList();
 
                 // Built from the grouping result only after the status check has passed.
                 List<IGrouping<string, List<Server>>> serversItems = new List<IGrouping<string, List<Server>>>();

@@ -270,7 +270,7 @@ namespace VpnClient.Utilitis
             }
         }
 
-        public static Task<long> Ping(string address)
+        public static Task<long> Ping(this string address)
         {
 
             return Task.Run(() =>

@@ -6,7 +6,7 @@ using VpnClient.ViewModel;
 using VpnClient.Wpf.CustomUserControls.RecoveryAccount;
 using VpnClient.Wpf.CustomWindows;
 using VpnClient.Wpf.Pages;
-using VpnClient.Wpf.Vpns;
+using static VpnClient.Wpf.Vpns;
 using MaterialDesignThemes.Wpf;
 
 namespace VpnClient.CustomUserControls.RecoveryAccount

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using VpnClient.Properties;
 using VpnClient.Utilitis;
 using VpnClient.Utilities;
-using VpnClient.Utilities.ServerRequest;
 using VpnClient.ViewModel;
 using VpnClient.Wpf;
 

@@ -38,11 +38,11 @@ namespace VpnClient.Wpf.CustomUserControls
                 // Assigned only in the Smart branch and in both arms of the Dark test below. That
                 // is enough for definite assignment before it is used as the country icon.
                 BitmapImage bitmapImage;
-                if (scul.TxtRow == ConfigType.Config.Cisco.ToString())
+                if (scul.TxtRow == ConfigType.Config.CISCO.ToString())
                 {
                     // The indexer replaces the entry in place, so anything reading this key
                     // through DynamicResource sees the new protocol.
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Cisco.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.CISCO.ToString();
                     // FindResource throws if the key is missing. A resource of another type
                     // becomes null through `as` and is stored as null.
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconCISCO") as ImageSource;
@@ -50,7 +50,7 @@ namespace VpnClient.Wpf.CustomUserControls
                     // resolves against this assembly's resources and not the entry assembly's.
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/cisco.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Cisco.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.CISCO.ToString();
                     // ServerIcon takes whatever Save returns. Both file paths sit under the
                     // process working directory, which is not necessarily the executable's folder.
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
@@ -75,38 +75,38 @@ namespace VpnClient.Wpf.CustomUserControls
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.TxtRow == ConfigType.Config.Pptp.ToString())
+                else if (scul.TxtRow == ConfigType.Config.PPTP.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Pptp.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.PPTP.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconPptp") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/pptp.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Pptp.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.PPTP.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
-                } else if (scul.TxtRow == ConfigType.Config.Ipsec.ToString())
+                } else if (scul.TxtRow == ConfigType.Config.IPSEC.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Ipsec.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.IPSEC.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconIpsec") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/ipsek.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Ipsec.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.IPSEC.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.TxtRow == ConfigType.Config.Ikev2.ToString())
+                else if (scul.TxtRow == ConfigType.Config.IKEV2.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Ikev2.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.IKEV2.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconIkev2") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/Ikv2.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Ikev2.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.IKEV2.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
@@ -144,13 +144,13 @@ namespace VpnClient.Wpf.CustomUserControls
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.TxtRow == ConfigType.Config.OpenVpn.ToString())
+                else if (scul.TxtRow == ConfigType.Config.OPENVPN.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OpenVpn.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OPENVPN.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenVpn") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/openvpn.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.OpenVpn.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.OPENVPN.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
@@ -171,48 +171,48 @@ namespace VpnClient.Wpf.CustomUserControls
 
                     BtnBack_Click(null, null);
                 }
-                else if (scul.TxtRow == ConfigType.Config.OpenConnect.ToString())
+                else if (scul.TxtRow == ConfigType.Config.OPENCONNECT.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OpenConnect.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OPENCONNECT.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenConnect") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/Openconnect.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.OpenConnect.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.OPENCONNECT.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.TxtRow == ConfigType.Config.Kerio.ToString())
+                else if (scul.TxtRow == ConfigType.Config.KERIO.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Kerio.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.KERIO.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconKerio") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/Kerio.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Kerio.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.KERIO.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.TxtRow == ConfigType.Config.SSmp.ToString())
+                else if (scul.TxtRow == ConfigType.Config.SSTP.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.SSmp.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.SSTP.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconSSmp") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/SSmp.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.SSmp.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.SSTP.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.TxtRow == ConfigType.Config.Smart.ToString())
+                else if (scul.TxtRow == ConfigType.Config.SMART.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Smart.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.SMART.ToString();
                     // Smart is the only protocol whose icon depends on the theme. Dark is read
                     // once here, so the saved icon reflects the theme at the moment of choosing.
                     if (Settings.Default.Dark)
@@ -228,7 +228,7 @@ namespace VpnClient.Wpf.CustomUserControls
                        $"/Assets/drawable/Config/SmartConfigWhite.png", UriKind.Absolute));
                     }
 
-                    Settings.Default.ServerType = ConfigType.Config.Smart.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.SMART.ToString();
                     // One of the two arms above always assigns bitmapImage before it is saved.
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bitmapImage, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
@@ -257,22 +257,22 @@ namespace VpnClient.Wpf.CustomUserControls
                 }
                 Application.Current.Resources["IconServerCountry"] = bitmapImage;
                 // The country label is always the English Smart name, whatever En says.
-                Application.Current.Resources["StrServerCountry"] = ConfigType.Config.Smart.ToString();
+                Application.Current.Resources["StrServerCountry"] = ConfigType.Config.SMART.ToString();
 
                 // Only ServerName follows the language. ServerNameEn is always Smart and
                 // ServerNameFa is always City in both arms. Example: with En false, ServerName is
                 // City, ServerNameEn is Smart and ServerNameFa is City.
                 if (Settings.Default.En)
                 {
-                    Settings.Default.ServerName = ConfigType.Config.Smart.ToString();
-                    Settings.Default.ServerNameEn = ConfigType.Config.Smart.ToString();
-                    Settings.Default.ServerNameFa = ConfigType.Config.City.ToString();
+                    Settings.Default.ServerName = ConfigType.Config.SMART.ToString();
+                    Settings.Default.ServerNameEn = ConfigType.Config.SMART.ToString();
+                    Settings.Default.ServerNameFa = ConfigType.Config.هوشمند.ToString();
                 }
                 else
                 {
-                    Settings.Default.ServerName = ConfigType.Config.City.ToString();
-                    Settings.Default.ServerNameFa = ConfigType.Config.City.ToString();
-                    Settings.Default.ServerNameEn = ConfigType.Config.Smart.ToString();
+                    Settings.Default.ServerName = ConfigType.Config.هوشمند.ToString();
+                    Settings.Default.ServerNameFa = ConfigType.Config.هوشمند.ToString();
+                    Settings.Default.ServerNameEn = ConfigType.Config.SMART.ToString();
                 }
 
 
@@ -321,13 +321,13 @@ namespace VpnClient.Wpf.CustomUserControls
                 BitmapImage bitmapImage;
                 // Name is compared by ordinal, case-sensitive equality, so each item's Name must
                 // equal the protocol string tested here.
-                if (scul.Name == ConfigType.Config.Cisco.ToString())
+                if (scul.Name == ConfigType.Config.CISCO.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Cisco.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.CISCO.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconCISCO") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/cisco.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Cisco.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.CISCO.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
@@ -347,39 +347,39 @@ namespace VpnClient.Wpf.CustomUserControls
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == ConfigType.Config.Pptp.ToString())
+                else if (scul.Name == ConfigType.Config.PPTP.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Pptp.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.PPTP.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconPptp") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/pptp.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Pptp.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.PPTP.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == ConfigType.Config.Ipsec.ToString())
+                else if (scul.Name == ConfigType.Config.IPSEC.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Ipsec.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.IPSEC.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconIpsec") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/ipsek.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Ipsec.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.IPSEC.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == ConfigType.Config.Ikev2.ToString())
+                else if (scul.Name == ConfigType.Config.IKEV2.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Ikev2.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.IKEV2.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconIkev2") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/Ikv2.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Ikev2.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.IKEV2.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
@@ -416,13 +416,13 @@ namespace VpnClient.Wpf.CustomUserControls
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == ConfigType.Config.OpenVpn.ToString())
+                else if (scul.Name == ConfigType.Config.OPENVPN.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OpenVpn.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OPENVPN.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenVpn") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/openvpn.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.OpenVpn.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.OPENVPN.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
@@ -442,48 +442,48 @@ namespace VpnClient.Wpf.CustomUserControls
 
                     BtnBack_Click(null, null);
                 }
-                else if (scul.Name == ConfigType.Config.OpenConnect.ToString())
+                else if (scul.Name == ConfigType.Config.OPENCONNECT.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OpenConnect.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.OPENCONNECT.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenConnect") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/Openconnect.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.OpenConnect.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.OPENCONNECT.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == ConfigType.Config.Kerio.ToString())
+                else if (scul.Name == ConfigType.Config.KERIO.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Kerio.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.KERIO.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconKerio") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/Kerio.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.Kerio.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.KERIO.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == ConfigType.Config.SSmp.ToString())
+                else if (scul.Name == ConfigType.Config.SSTP.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.SSmp.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.SSTP.ToString();
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconSSmp") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/SSmp.png", UriKind.Absolute));
-                    Settings.Default.ServerType = ConfigType.Config.SSmp.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.SSTP.ToString();
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == ConfigType.Config.Smart.ToString())
+                else if (scul.Name == ConfigType.Config.SMART.ToString())
                 {
-                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.Smart.ToString();
+                    Application.Current.Resources["StrServerProtocol"] = ConfigType.Config.SMART.ToString();
                     // Dark is read once at selection time to pick the theme-specific Smart icon.
                     if (Settings.Default.Dark)
                     {
@@ -498,7 +498,7 @@ namespace VpnClient.Wpf.CustomUserControls
                        $"/Assets/drawable/Config/SmartConfigWhite.png", UriKind.Absolute));
                     }
 
-                    Settings.Default.ServerType = ConfigType.Config.Smart.ToString();
+                    Settings.Default.ServerType = ConfigType.Config.SMART.ToString();
                     // One of the two arms above always assigns bitmapImage before it is saved.
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bitmapImage, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
@@ -523,21 +523,21 @@ namespace VpnClient.Wpf.CustomUserControls
                 }
                 Application.Current.Resources["IconServerCountry"] = bitmapImage;
                 // The country label is always the English Smart name.
-                Application.Current.Resources["StrServerCountry"] = ConfigType.Config.Smart.ToString();
+                Application.Current.Resources["StrServerCountry"] = ConfigType.Config.SMART.ToString();
 
                 // Same rule as above: only ServerName depends on En, while ServerNameEn stays
                 // Smart and ServerNameFa stays City.
                 if (Settings.Default.En)
                 {
-                    Settings.Default.ServerName = ConfigType.Config.Smart.ToString();
-                    Settings.Default.ServerNameEn = ConfigType.Config.Smart.ToString();
-                    Settings.Default.ServerNameFa = ConfigType.Config.City.ToString();
+                    Settings.Default.ServerName = ConfigType.Config.SMART.ToString();
+                    Settings.Default.ServerNameEn = ConfigType.Config.SMART.ToString();
+                    Settings.Default.ServerNameFa = ConfigType.Config.هوشمند.ToString();
                 }
                 else
                 {
-                    Settings.Default.ServerName = ConfigType.Config.City.ToString();
-                    Settings.Default.ServerNameFa = ConfigType.Config.City.ToString();
-                    Settings.Default.ServerNameEn = ConfigType.Config.Smart.ToString();
+                    Settings.Default.ServerName = ConfigType.Config.هوشمند.ToString();
+                    Settings.Default.ServerNameFa = ConfigType.Config.هوشمند.ToString();
+                    Settings.Default.ServerNameEn = ConfigType.Config.SMART.ToString();
                 }
 
 

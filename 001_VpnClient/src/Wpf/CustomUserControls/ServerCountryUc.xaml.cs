@@ -13,7 +13,7 @@ using VpnClient.Properties;
 using VpnClient.Utilitis;
 using VpnClient.ViewModel;
 using VpnClient.Wpf.CustomWindows;
-using Vpns;
+using static VpnClient.Wpf.Vpns;
 
 namespace VpnClient.Wpf.CustomUserControls
 {

@@ -45,7 +45,7 @@ namespace VpnClient.Wpf.CustomUserControls
         /// </summary>
         public static void Initiallize()
         {
-            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.IKE.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.CISCO.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconCISCO");
             }
@@ -57,11 +57,11 @@ namespace VpnClient.Wpf.CustomUserControls
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconPptp");
             }
-            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.IpSec.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.IPSEC.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconIpsec");
             }
-            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.IKEv2.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.IKEV2.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconIkev2");
             }
@@ -73,7 +73,7 @@ namespace VpnClient.Wpf.CustomUserControls
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconBinance");
             }
-            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.OpenVPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.OPENVPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenVpn");
             }
@@ -81,19 +81,19 @@ namespace VpnClient.Wpf.CustomUserControls
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconWelvitroPlus");
             }
-            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.OpenConnect.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.OPENCONNECT.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenConnect");
             }
-            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.Kerio.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.KERIO.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconKerio");
             }
-            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.SSmp.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.SSTP.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
             {
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconSSmp");
             }
-            else if (Application.Current.FindResource("StrServerProtocol") as string == Config.SmartConfig.ToString() || Application.Current.FindResource("StrServerProtocol") as string == Config.GlobalConfig.ToString())
+            else if (Application.Current.FindResource("StrServerProtocol") as string == Config.SMART.ToString() || Application.Current.FindResource("StrServerProtocol") as string == Config.هوشمند.ToString())
             {
                 // The smart-config icon has a dark and a light variant, chosen by the Dark
                 // setting.
@@ -116,15 +116,15 @@ namespace VpnClient.Wpf.CustomUserControls
             string path = "/Assets/drawable/Config/vpn.png";
             await Task.Run(() =>
             {
-                if (string.Equals(name, Config.IKE.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, Config.CISCO.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/cisco.png";
                 }
-                if (string.Equals(name, Config.IKEv2.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, Config.IKEV2.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/Ikv2.png";
                 }
-                if (string.Equals(name, Config.OpenVPN.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, Config.OPENVPN.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/openvpn.png";
                 }
@@ -140,7 +140,7 @@ namespace VpnClient.Wpf.CustomUserControls
                 {
                     path = "/Assets/drawable/Config/infooplus.png";
                 }
-                if (string.Equals(name, Config.IpSec.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, Config.IPSEC.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/ipsek.png";
                 }
@@ -152,19 +152,19 @@ namespace VpnClient.Wpf.CustomUserControls
                 {
                     path = "/Assets/drawable/Config/pptp.png";
                 }
-                if (string.Equals(name, Config.OpenConnect.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, Config.OPENCONNECT.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/Openconnect.png";
                 }
-                if (string.Equals(name, Config.SSmp.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, Config.SSTP.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/SSmp.png";
                 }
-                if (string.Equals(name, Config.Kerio.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, Config.KERIO.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/Kerio.png";
                 }
-                else if (string.Equals(name, Config.SmartConfig.ToString(), System.StringComparison.InvariantCultureIgnoreCase) || string.Equals(name, Config.GlobalConfig.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                else if (string.Equals(name, Config.SMART.ToString(), System.StringComparison.InvariantCultureIgnoreCase) || string.Equals(name, Config.هوشمند.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     if (Properties.Settings.Default.Dark)
                     {
@@ -224,14 +224,14 @@ namespace VpnClient.Wpf.CustomUserControls
                 // index 0.
                 var newConfigList = new List<ConfigUserControl>
                 {
-                    new ConfigUserControl { Name = Config.SmartConfig.ToString() , Config_Icon = new System.Uri(await GetImgSource(Config.SmartConfig.ToString()), System.UriKind.Relative), isSelcted=await GetSelectedItem(Config.SmartConfig.ToString()),brush= await GetBrushItem(Config.SmartConfig.ToString()) },
+                    new ConfigUserControl { Name = Config.SMART.ToString() , Config_Icon = new System.Uri(await GetImgSource(Config.SMART.ToString()), System.UriKind.Relative), isSelcted=await GetSelectedItem(Config.SMART.ToString()),brush= await GetBrushItem(Config.SMART.ToString()) },
                 };
 
                 foreach (var item in winSplash.Servers)
                 {
                     // The Ras group is listed under the name L2TP. LoadServers serves both L2TP
                     // and PPTP from that group.
-                    if (string.Equals(item.Key, Config.Ras.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                    if (string.Equals(item.Key, Config.VPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                     {
                         newConfigList.Add(new ConfigUserControl { Name = Config.L2TP.ToString(), Config_Icon = new System.Uri(await GetImgSource(Config.L2TP.ToString()), System.UriKind.Relative), isSelcted = await GetSelectedItem(Config.L2TP.ToString()), brush = await GetBrushItem(Config.L2TP.ToString()) });
                     }
@@ -274,7 +274,7 @@ namespace VpnClient.Wpf.CustomUserControls
             for (int i = 0; i < oldList.Count; i++)
             {
                 // This branch does not reset i, so the scan goes on from the next index.
-                if ((oldList[i].Name == Config.SmartConfig.ToString() || oldList[i].Name == Config.GlobalConfig.ToString()) && !globalConfigIsAdded)
+                if ((oldList[i].Name == Config.SMART.ToString() || oldList[i].Name == Config.هوشمند.ToString()) && !globalConfigIsAdded)
                 {
                     newList.Add(oldList[i]);
                     globalConfigIsAdded = true;
@@ -302,25 +302,25 @@ namespace VpnClient.Wpf.CustomUserControls
                     i = 0;
                     counter++;
                 }
-                else if (counter == 3 && string.Equals(oldList[i].Name, Config.OpenVPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (counter == 3 && string.Equals(oldList[i].Name, Config.OPENVPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     newList.Add(oldList[i]);
                     i = 0;
                     counter++;
                 }
-                else if (counter == 4 && string.Equals(oldList[i].Name, Config.IKE.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (counter == 4 && string.Equals(oldList[i].Name, Config.CISCO.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     newList.Add(oldList[i]);
                     i = 0;
                     counter++;
                 }
-                else if (counter == 5 && string.Equals(oldList[i].Name, Config.IKEv2.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (counter == 5 && string.Equals(oldList[i].Name, Config.IKEV2.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     newList.Add(oldList[i]);
                     i = 0;
                     counter++;
                 }
-                else if (counter == 6 && string.Equals(oldList[i].Name, Config.OpenConnect.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (counter == 6 && string.Equals(oldList[i].Name, Config.OPENCONNECT.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     newList.Add(oldList[i]);
                     i = 0;
@@ -370,7 +370,7 @@ namespace VpnClient.Wpf.CustomUserControls
             // Works only while disconnected and with a concrete protocol selected. For
             // SmartConfig, GlobalConfig or a live connection nothing is shown, and the click only
             // flashes the progress bar.
-            if (vpnPower == VpnState.Disconnected && Application.Current.FindResource("StrServerProtocol") as string != Config.SmartConfig.ToString() && Application.Current.FindResource("StrServerProtocol") as string != Config.GlobalConfig.ToString())
+            if (vpnPower == VpnState.Disconnected && Application.Current.FindResource("StrServerProtocol") as string != Config.SMART.ToString() && Application.Current.FindResource("StrServerProtocol") as string != Config.هوشمند.ToString())
             {
                 ServerCountryUc serverCountry = null;
                 // WPF controls belong to the thread that creates them, so the panel is built on
@@ -383,13 +383,13 @@ namespace VpnClient.Wpf.CustomUserControls
 
                 // The IKE, OpenVPN and WELVITRO+ checks compare StrServerProtocol case-sensitively;
                 // the later ones ignore case.
-                if (Application.Current.FindResource("StrServerProtocol") as string == Config.IKE.ToString())
+                if (Application.Current.FindResource("StrServerProtocol") as string == Config.CISCO.ToString())
                 {
                     // If several keys match when case is ignored, the last one wins. If none
                     // matches, ItemsSource stays unset and the panel shows an empty list.
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.IKE.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.CISCO.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -398,11 +398,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (Application.Current.FindResource("StrServerProtocol") as string == Config.OpenVPN.ToString())
+                else if (Application.Current.FindResource("StrServerProtocol") as string == Config.OPENVPN.ToString())
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.OpenVPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.OPENVPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -424,11 +424,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (Application.Current.FindResource("StrServerProtocol") as string == Config.IpSec.ToString())
+                else if (Application.Current.FindResource("StrServerProtocol") as string == Config.IPSEC.ToString())
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.IpSec.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.IPSEC.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -442,7 +442,7 @@ namespace VpnClient.Wpf.CustomUserControls
                     // L2TP and PPTP both list the servers of the Ras group.
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.Ras.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.VPN.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
 
                             Application.Current.Dispatcher.Invoke(() =>
@@ -456,7 +456,7 @@ namespace VpnClient.Wpf.CustomUserControls
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.Ras.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.VPN.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
 
                             Application.Current.Dispatcher.Invoke(() =>
@@ -466,11 +466,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.IKEv2.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.IKEV2.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.IKEv2.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.IKEV2.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
 
                             Application.Current.Dispatcher.Invoke(() =>
@@ -480,11 +480,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.OpenConnect.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.OPENCONNECT.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.OpenConnect.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.OPENCONNECT.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
 
                             Application.Current.Dispatcher.Invoke(() =>
@@ -516,11 +516,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         serverCountry.ListBoxCountry.ItemsSource = winSplash.BinanceServers;
                     });
                 }
-                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.SSmp.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.SSTP.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.SSmp.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.SSTP.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -529,11 +529,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.Kerio.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.KERIO.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.Kerio.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.KERIO.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -542,11 +542,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.Ras.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, Config.VPN.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, Config.Ras.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, Config.VPN.ToString(), System.StringComparison.InvariantCultureIgnoreCase))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {

@@ -166,7 +166,7 @@ namespace VpnClient.Wpf.CustomWindows
             string server = Application.Current.FindResource("StrServerAdress") as string;
             string config = Application.Current.FindResource("StrServerProtocol") as string;
             VpnClient.Utilitis.PublicClass.Log((VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\logVpnWelvitro.txt"), "App Ok SoFar ");
-            if (((config == VpnClient.ViewModel.ConfigType.Config.L2TP.ToString()) || (config == VpnClient.ViewModel.ConfigType.Config.PPTP.ToString())) || ((config == VpnClient.ViewModel.ConfigType.Config.IKEV2.ToString()) || (config == VpnClient.ViewModel.ConfigType.Config.IPSEC.ToString())) || (config == VpnClient.ViewModel.ConfigType.Config.SoEasy.ToString()))
+            if (((config == VpnClient.ViewModel.ConfigType.Config.L2TP.ToString()) || (config == VpnClient.ViewModel.ConfigType.Config.PPTP.ToString())) || ((config == VpnClient.ViewModel.ConfigType.Config.IKEV2.ToString()) || (config == VpnClient.ViewModel.ConfigType.Config.IPSEC.ToString())) || (config == VpnClient.ViewModel.ConfigType.Config.SSTP.ToString()))
             {
                 if (vpnPower == 0)
                 {
@@ -187,7 +187,7 @@ namespace VpnClient.Wpf.CustomWindows
                         {
                             Vpns.Connect(VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].username, VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].password, presharedkey, server, VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\PPTP.pbk");
                         }
-                        else if (config == VpnClient.ViewModel.ConfigType.Config.SoEasy.ToString())
+                        else if (config == VpnClient.ViewModel.ConfigType.Config.SSTP.ToString())
                         {
                             Vpns.Connect(VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].username, VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].password, presharedkey, server, VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\PPTP.pbk");
                         }
@@ -272,7 +272,7 @@ namespace VpnClient.Wpf.CustomWindows
 
                 }
             }
-            else if (((config == VpnClient.ViewModel.ConfigType.Config.OpenVpn.ToString())) || (config == "WELVITRO+"))
+            else if (((config == VpnClient.ViewModel.ConfigType.Config.OPENVPN.ToString())) || (config == "WELVITRO+"))
             {
                 if (vpnPower == 0)
                 {
@@ -336,7 +336,7 @@ namespace VpnClient.Wpf.CustomWindows
                     });
                 }
             }
-            else if (config == VpnClient.ViewModel.ConfigType.Config.Cisco.ToString())
+            else if (config == VpnClient.ViewModel.ConfigType.Config.CISCO.ToString())
             {
                 VpnClient.Utilities.CiscoNew cisco = new VpnClient.Utilities.CiscoNew(VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\OpenConnect\openconnect.exe");
                 cisco.onStatusChanged += new VpnClient.Utilities.ConnectionStatusChanged(Vpns.CiscoNew_onStatusChanged);
@@ -371,7 +371,7 @@ namespace VpnClient.Wpf.CustomWindows
 
                 }
             }
-            else if (config == VpnClient.ViewModel.ConfigType.Config.OpenConnect.ToString())
+            else if (config == VpnClient.ViewModel.ConfigType.Config.OPENCONNECT.ToString())
             {
                 if (vpnPower == 0)
                 {
@@ -424,7 +424,7 @@ namespace VpnClient.Wpf.CustomWindows
                 }
 
             }
-            else if (string.Equals(config, VpnClient.ViewModel.ConfigType.Config.Kerio.ToString(), StringComparison.InvariantCultureIgnoreCase))
+            else if (string.Equals(config, VpnClient.ViewModel.ConfigType.Config.KERIO.ToString(), StringComparison.InvariantCultureIgnoreCase))
             {
                 if (vpnPower == 0)
                 {
@@ -769,7 +769,7 @@ namespace VpnClient.Wpf.CustomWindows
 
             if (unCorrectedName.Equals("cisco", StringComparison.InvariantCultureIgnoreCase))
             {
-                CorrectedName = VpnClient.ViewModel.ConfigType.Config.Cisco.ToString();
+                CorrectedName = VpnClient.ViewModel.ConfigType.Config.CISCO.ToString();
             }
             else if (unCorrectedName.Equals("vpn", StringComparison.InvariantCultureIgnoreCase))
             {
@@ -793,7 +793,7 @@ namespace VpnClient.Wpf.CustomWindows
             }
             else if (unCorrectedName.Equals("openvpn", StringComparison.InvariantCultureIgnoreCase))
             {
-                CorrectedName = VpnClient.ViewModel.ConfigType.Config.OpenVpn.ToString();
+                CorrectedName = VpnClient.ViewModel.ConfigType.Config.OPENVPN.ToString();
             }
 
             else
@@ -926,13 +926,13 @@ namespace VpnClient.Wpf.CustomWindows
 
         private void SaveConfigInfo(string config)
         {
-            if ((config == VpnClient.ViewModel.ConfigType.Config.Cisco.ToString()))
+            if ((config == VpnClient.ViewModel.ConfigType.Config.CISCO.ToString()))
             {
-                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.Cisco.ToString();
+                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.CISCO.ToString();
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconCISCO") as ImageSource;
                 var uri = new Uri(@"pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/" + "/Assets/drawable/Config/cisco.png", UriKind.Absolute);
                 BitmapImage img = new BitmapImage(uri);
-                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.Cisco.ToString();
+                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.CISCO.ToString();
                 VpnClient.Properties.Settings.Default.ServerIcon = VpnClient.Utilitis.PublicClass.Save(img, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                 VpnClient.Properties.Settings.Default.Save();
             }
@@ -956,13 +956,13 @@ namespace VpnClient.Wpf.CustomWindows
                 VpnClient.Properties.Settings.Default.ServerIcon = VpnClient.Utilitis.PublicClass.Save(img, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                 VpnClient.Properties.Settings.Default.Save();
             }
-            else if ((config == VpnClient.ViewModel.ConfigType.Config.OpenVpn.ToString()))
+            else if ((config == VpnClient.ViewModel.ConfigType.Config.OPENVPN.ToString()))
             {
-                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.OpenVpn.ToString();
+                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.OPENVPN.ToString();
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenVpn") as ImageSource;
                 var uri = new Uri(@"pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/" + "/Assets/drawable/Config/openvpn.png", UriKind.Absolute);
                 BitmapImage img = new BitmapImage(uri);
-                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.OpenVpn.ToString();
+                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.OPENVPN.ToString();
                 VpnClient.Properties.Settings.Default.ServerIcon = VpnClient.Utilitis.PublicClass.Save(img, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                 VpnClient.Properties.Settings.Default.Save();
             }
@@ -1016,33 +1016,33 @@ namespace VpnClient.Wpf.CustomWindows
                 VpnClient.Properties.Settings.Default.ServerIcon = VpnClient.Utilitis.PublicClass.Save(img, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                 VpnClient.Properties.Settings.Default.Save();
             }
-            else if ((config == VpnClient.ViewModel.ConfigType.Config.OpenConnect.ToString()))
+            else if ((config == VpnClient.ViewModel.ConfigType.Config.OPENCONNECT.ToString()))
             {
-                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.OpenConnect.ToString();
+                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.OPENCONNECT.ToString();
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconOpenConnect") as ImageSource;
                 var uri = new Uri(@"pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/" + "/Assets/drawable/Config/Openconnect.png", UriKind.Absolute);
                 BitmapImage img = new BitmapImage(uri);
-                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.OpenConnect.ToString();
+                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.OPENCONNECT.ToString();
                 VpnClient.Properties.Settings.Default.ServerIcon = VpnClient.Utilitis.PublicClass.Save(img, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                 VpnClient.Properties.Settings.Default.Save();
             }
-            else if ((config == VpnClient.ViewModel.ConfigType.Config.SoEasy.ToString()))
+            else if ((config == VpnClient.ViewModel.ConfigType.Config.SSTP.ToString()))
             {
-                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.SoEasy.ToString();
+                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.SSTP.ToString();
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconSSmp") as ImageSource;
                 var uri = new Uri(@"pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/" + "/Assets/drawable/Config/SSmp.png", UriKind.Absolute);
                 BitmapImage img = new BitmapImage(uri);
-                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.SoEasy.ToString();
+                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.SSTP.ToString();
                 VpnClient.Properties.Settings.Default.ServerIcon = VpnClient.Utilitis.PublicClass.Save(img, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                 VpnClient.Properties.Settings.Default.Save();
             }
-            else if ((config == VpnClient.ViewModel.ConfigType.Config.Kerio.ToString()))
+            else if ((config == VpnClient.ViewModel.ConfigType.Config.KERIO.ToString()))
             {
-                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.Kerio.ToString();
+                Application.Current.Resources["StrServerProtocol"] = VpnClient.ViewModel.ConfigType.Config.KERIO.ToString();
                 Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconKerio") as ImageSource;
                 var uri = new Uri(@"pack://application:,,,/" + Assembly.GetExecutingAssembly().GetName().Name + ";component/" + "/Assets/drawable/Config/Kerio.png", UriKind.Absolute);
                 BitmapImage img = new BitmapImage(uri);
-                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.Kerio.ToString();
+                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.KERIO.ToString();
                 VpnClient.Properties.Settings.Default.ServerIcon = VpnClient.Utilitis.PublicClass.Save(img, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                 VpnClient.Properties.Settings.Default.Save();
             }
@@ -1342,9 +1342,9 @@ namespace VpnClient.Wpf.CustomWindows
                 VpnClient.Utilitis.PublicClass.KillApp("openvpn");
                 VpnClient.Utilitis.PublicClass.KillApp("Privoxy");
                 DialogHostUpdateInstall.IsOpen = false;
-                await VpnClient.Wpf.CustomUserControls.Vpns.DisConnect(VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\L2TP2.pbk");
-                await VpnClient.Wpf.CustomUserControls.Vpns.DisConnect(VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\IKEV2.pbk");
-                await VpnClient.Wpf.CustomUserControls.Vpns.DisConnect(VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\PPTP.pbk");
+                await VpnClient.Wpf.Vpns.DisConnect(VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\L2TP2.pbk");
+                await VpnClient.Wpf.Vpns.DisConnect(VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\IKEV2.pbk");
+                await VpnClient.Wpf.Vpns.DisConnect(VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\Services\Vpns\PPTP.pbk");
                 VpnClient.Utilitis.PublicClass.KillApp("VpnClient");
                 VpnClient.Utilitis.PublicClass.KillApp("Dr Welvitro");
 

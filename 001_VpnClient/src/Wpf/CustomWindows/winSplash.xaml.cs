@@ -178,7 +178,7 @@ namespace VpnClient.Wpf.CustomWindows
 
             // This runs while Initialize is still suspended at its first await, so it overlaps the
             // teardown of existing connections. Its task is not awaited.
-            Vpns.CreateVpnAsync("google.com", "", Convert.ToString(ViewModel.ConfigType.Config.pptp));
+            Vpns.CreateVpnAsync("google.com", "", Convert.ToString(ViewModel.ConfigType.Config.PPTP));
 
         }
 
@@ -231,7 +231,7 @@ namespace VpnClient.Wpf.CustomWindows
         {
             // Protocol read from resources.
             var currentProtocol = Application.Current.Resources["StrServerProtocol"] as string;
-            if (currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.open_vpn))
+            if (currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.OPENVPN))
             {
                 // Zero means not running.
                 if (PublicClass.ExistAppInProcessor("openvpn") == 0)
@@ -239,7 +239,7 @@ namespace VpnClient.Wpf.CustomWindows
                     Vpns.ChangeUiToUnConnected();
                 }
             }
-            else if (currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.flync) || currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.cisco_any_connect))
+            else if (currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.CISCO) || currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.OPENCONNECT))
             {
                 // Zero means not running.
                 if (PublicClass.ExistAppInProcessor("openconnect") == 0)
@@ -247,8 +247,8 @@ namespace VpnClient.Wpf.CustomWindows
                     Vpns.ChangeUiToUnConnected();
                 }
             }
-            else if (currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.pptp) || currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.ikev2) ||
-              currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.l2tp) || currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.direct))
+            else if (currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.PPTP) || currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.IKEV2) ||
+              currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.L2TP) || currentProtocol == Convert.ToString(ViewModel.ConfigType.Config.IPSEC))
 
             {
                 // Always reset for this group.
@@ -1046,7 +1046,7 @@ namespace VpnClient.Wpf.CustomWindows
                 {
                     // The flag is set first and saved at the end.
                     Properties.Settings.Default.Dark = false;
-                    if (Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.smart_white) || Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.smart_Old_Traffic))
+                    if (Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.SMART) || Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.هوشمند))
                     {
                         // The image is loaded from the application directory, not from the
                         // assembly. If that file is missing, the exception ends the theme change
@@ -1064,7 +1064,7 @@ namespace VpnClient.Wpf.CustomWindows
                         // Saved here as well as at the end.
                         Properties.Settings.Default.Save();
                     }
-                    else if (Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.smart_white) || Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.smart_Old_Traffic))
+                    else if (Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.SMART) || Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.هوشمند))
                     {
                         // Only the country icon changes here.
                         var img = new System.Windows.Media.Imaging.BitmapImage(new Uri(PublicClass.GetCurrentDirectori() + "\\SmartLocationWhite.png"));
@@ -1120,7 +1120,7 @@ namespace VpnClient.Wpf.CustomWindows
                     Properties.Settings.Default.Dark = true;
                     PublicClass.Log("logVpnWelvitro.txt", " ThemeDark1");
                     // Same rule as light mode: ServerType takes precedence over ServerName.
-                    if (Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.smart_white) || Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.smart_Old_Traffic))
+                    if (Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.SMART) || Properties.Settings.Default.ServerType == Convert.ToString(ViewModel.ConfigType.Config.هوشمند))
                     {
                         // Loaded from the application directory.
                         var img = new System.Windows.Media.Imaging.BitmapImage(new Uri(PublicClass.GetCurrentDirectori() + "\\SmartLocationDark.png"));
@@ -1137,7 +1137,7 @@ namespace VpnClient.Wpf.CustomWindows
                         Properties.Settings.Default.Save();
                         PublicClass.Log("logVpnWelvitro.txt", " ThemeDark6");
                     }
-                    else if (Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.smart_white) || Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.smart_Old_Traffic))
+                    else if (Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.SMART) || Properties.Settings.Default.ServerName == Convert.ToString(ViewModel.ConfigType.Config.هوشمند))
                     {
                         // Only the country icon changes here.
                         var img = new System.Windows.Media.Imaging.BitmapImage(new Uri(PublicClass.GetCurrentDirectori() + "\\SmartLocationDark.png"));

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using PanelServer;
+using VpnClient.Utilitis;
+using VpnClient.ViewModel;
+using Xunit;
+
+namespace VpnClient.Tests
+{
+    /// <summary>The splash's internet check, which probes the panel's /login page.</summary>
+    public class CheckInternetTests
+    {
+        [Fact]
+        public async Task TrueAgainstThePanelLoginPageFalseWhenNothingListens()
+        {
+            using (PanelStandIn server = new PanelStandIn())
+            {
+                Assert.True(await CheckInternet.CheckConnection("http://" + server.UrlApi + "/login", null));
+            }
+
+            // On failure it appends to "c:/3.txt", a relative path on Linux. Its later probes
+            // (google, aparat) go through the saved proxy, where nothing listens either.
+            string folder = Path.Combine(Environment.CurrentDirectory, "c:");
+            bool made = !Directory.Exists(folder);
+            Directory.CreateDirectory(folder);
+            try
+            {
+                int dead = FixedReply.FreePort();
+                MyProxy proxy = new MyProxy("1", "127.0.0.1", dead, "vpn", "secret");
+                Assert.False(await CheckInternet.CheckConnection("http://127.0.0.1:" + dead + "/login", proxy));
+            }
+            finally
+            {
+                if (made)
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+    }
+}
