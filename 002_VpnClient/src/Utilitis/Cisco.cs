@@ -1,6 +1,5 @@
-using System;
-using System.Diagnostics;
 using System.IO;
+using VpnClient.Utilities;
 
 namespace VpnClient.Utilitis
 {
@@ -36,7 +35,7 @@ namespace VpnClient.Utilitis
                 PublicClass.Log("logVpnInfoo.txt", "InstallDriverCisco: no " + installer);
                 return;
             }
-            int exitCode = RunHidden(installer, "/S");
+            int exitCode = TunnelProcess.RunHidden(installer, "/S");
             CiscoDriver = exitCode == 0;
             PublicClass.Log("logVpnInfoo.txt", "InstallDriverCisco: exit code " + exitCode);
         }
@@ -49,47 +48,15 @@ namespace VpnClient.Utilitis
         /// </summary>
         public static void UnistallDriverCisco()
         {
-            foreach (string programFiles in new[] { Environment.GetEnvironmentVariable("ProgramW6432"), Environment.GetEnvironmentVariable("ProgramFiles"), Environment.GetEnvironmentVariable("ProgramFiles(x86)") })
+            string uninstaller = TunnelProcess.FindProgram(@"TAP-Windows\Uninstall.exe");
+            if (uninstaller == null)
             {
-                if (string.IsNullOrEmpty(programFiles))
-                {
-                    continue;
-                }
-                string folder = Path.Combine(programFiles, "TAP-Windows");
-                string uninstaller = Path.Combine(folder, "Uninstall.exe");
-                if (File.Exists(uninstaller))
-                {
-                    int exitCode = RunHidden(uninstaller, "/S _?=" + folder);
-                    CiscoDriver = false;
-                    PublicClass.Log("logVpnInfoo.txt", "UnistallDriverCisco: exit code " + exitCode);
-                    return;
-                }
+                PublicClass.Log("logVpnInfoo.txt", "UnistallDriverCisco: TAP-Windows is not installed");
+                return;
             }
-            PublicClass.Log("logVpnInfoo.txt", "UnistallDriverCisco: TAP-Windows is not installed");
-        }
-
-        /// <summary>
-        /// Runs an installer without a window and waits for it. Through the shell, so that Windows
-        /// asks for elevation when the program does not have it. A refused or failed start gives -1.
-        /// </summary>
-        private static int RunHidden(string fileName, string arguments)
-        {
-            try
-            {
-                ProcessStartInfo startInfo = new ProcessStartInfo(fileName, arguments);
-                startInfo.UseShellExecute = true;
-                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                using (Process process = Process.Start(startInfo))
-                {
-                    process.WaitForExit();
-                    return process.ExitCode;
-                }
-            }
-            catch (Exception ex)
-            {
-                PublicClass.Log("logVpnInfoo.txt", "Driver installer " + fileName + ": " + ex.Message);
-                return -1;
-            }
+            int exitCode = TunnelProcess.RunHidden(uninstaller, "/S _?=" + Path.GetDirectoryName(uninstaller));
+            CiscoDriver = false;
+            PublicClass.Log("logVpnInfoo.txt", "UnistallDriverCisco: exit code " + exitCode);
         }
     }
 }

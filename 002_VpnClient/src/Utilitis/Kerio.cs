@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Threading.Tasks;
+using VpnClient.Utilities;
 
 namespace VpnClient.Utilitis
 {
@@ -37,7 +38,7 @@ namespace VpnClient.Utilitis
         {
             return Task.Run(() =>
             {
-                string clientPath = FindClient();
+                string clientPath = TunnelProcess.FindProgram(@"Kerio\VPN Client\kvpncgui.exe");
                 if (clientPath == null)
                 {
                     PublicClass.Log("logVpnInfoo.txt", "Kerio is not installed");
@@ -45,14 +46,14 @@ namespace VpnClient.Utilitis
                 }
                 DisConect();
                 // Already running is fine ("net start" then only says so).
-                RunHidden("net", "start " + ServiceName);
+                TunnelProcess.RunHidden("net", "start " + ServiceName);
                 try
                 {
                     // The client's command line is not in the sources; this form (server, user,
                     // password) is assumed. Whether the tunnel comes up is read from the Kerio adapter,
                     // not from the client, so a client that does not take them shows as not connected
                     // and winIndex gives up after its 20 polls.
-                    ProcessStartInfo startInfo = new ProcessStartInfo(clientPath, "\"" + server + "\" \"" + user + "\" \"" + pass + "\"");
+                    ProcessStartInfo startInfo = new ProcessStartInfo(clientPath, TunnelProcess.Quote(server) + " " + TunnelProcess.Quote(user) + " " + TunnelProcess.Quote(pass));
                     startInfo.UseShellExecute = false;
                     startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     startInfo.WorkingDirectory = Path.GetDirectoryName(clientPath);
@@ -97,7 +98,7 @@ namespace VpnClient.Utilitis
             runningWatch.Cancel();
             try
             {
-                if (running != null && !running.HasExited)
+                if (!running.HasExited)
                 {
                     running.Kill();
                 }
@@ -106,7 +107,7 @@ namespace VpnClient.Utilitis
             {
                 PublicClass.Log("logVpnInfoo.txt", "Kerio stop: " + ex.Message);
             }
-            RunHidden("net", "stop " + ServiceName);
+            TunnelProcess.RunHidden("net", "stop " + ServiceName);
         }
 
         /// <summary>
@@ -123,7 +124,7 @@ namespace VpnClient.Utilitis
                 PublicClass.Log("logVpnInfoo.txt", "InstallDriverKerio: no package in " + folder);
                 return;
             }
-            int exitCode = RunHidden("msiexec", "/i \"" + package + "\" /qn /norestart");
+            int exitCode = TunnelProcess.RunHidden("msiexec", "/i " + TunnelProcess.Quote(package) + " /qn /norestart");
             PublicClass.Log("logVpnInfoo.txt", "InstallDriverKerio: exit code " + exitCode);
         }
 
@@ -150,49 +151,6 @@ namespace VpnClient.Utilitis
                     KerioIsConnect = up;
                 }
                 token.WaitHandle.WaitOne(1000);
-            }
-        }
-
-        private static string FindClient()
-        {
-            string[] programFolders =
-            {
-                Environment.GetEnvironmentVariable("ProgramW6432"),
-                Environment.GetEnvironmentVariable("ProgramFiles"),
-                Environment.GetEnvironmentVariable("ProgramFiles(x86)")
-            };
-            foreach (string programFiles in programFolders.Where(f => !string.IsNullOrEmpty(f)))
-            {
-                string clientPath = Path.Combine(programFiles, "Kerio", "VPN Client", "kvpncgui.exe");
-                if (File.Exists(clientPath))
-                {
-                    return clientPath;
-                }
-            }
-            return null;
-        }
-
-        /// <summary>
-        /// Runs a command without a window and waits for it. Any failure to start gives -1.
-        /// </summary>
-        private static int RunHidden(string fileName, string arguments)
-        {
-            try
-            {
-                ProcessStartInfo startInfo = new ProcessStartInfo(fileName, arguments);
-                startInfo.UseShellExecute = false;
-                startInfo.CreateNoWindow = true;
-                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                using (Process process = Process.Start(startInfo))
-                {
-                    process.WaitForExit();
-                    return process.ExitCode;
-                }
-            }
-            catch (Exception ex)
-            {
-                PublicClass.Log("logVpnInfoo.txt", "Kerio " + fileName + " " + arguments + ": " + ex.Message);
-                return -1;
             }
         }
     }
