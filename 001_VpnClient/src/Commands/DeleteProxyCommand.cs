@@ -32,14 +32,13 @@ namespace VpnClient.Commands
                 if(winSplash.myProxy.Id == ((MyProxy)parameter).Id )
                 {
                     // Deleting the current proxy also removes its saved file and clears the
-                    // selection.
+                    // selection; the REST calls then go direct.
                     ProxyMethods.DeleteProxyFile();
                     ProxyItemUC.currentSelectedProxy = null;
+                    winSplash.myProxy = null;
                 }
             }
             winProxy.ListBoxProxy.ItemsSource = proxies;
-
-            winSplash.myProxy = null;
         }
     }
 }

@@ -110,7 +110,7 @@ namespace VpnClient.CustomUserControls
             // The list is rebuilt on every check, so clearing first avoids duplicate entries.
             GridDataList.Children.Clear();
 
-            Style style = Resources["MaterialDesignRadioButton"] as Style;
+            Style style = TryFindResource("MaterialDesignRadioButton") as Style;
 
             //add item dns to xaml
             foreach (VpnClient.ViewModel.Dns item in GetDnsList())

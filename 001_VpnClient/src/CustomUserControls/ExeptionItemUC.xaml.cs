@@ -13,7 +13,7 @@ namespace VpnClient.CustomUserControls
     public partial class ExeptionItemUC : UserControl
     {
         /// <summary>
-        /// Bound by name in the XAML. Ip is also passed as the Delete button's command parameter.
+        /// Bound by name in the XAML. The Delete button passes the row's ExeptionIp (its DataContext).
         /// </summary>
         public static readonly DependencyProperty HostProperty = DependencyProperty.Register("Host", typeof(string), typeof(ExeptionItemUC));
         public static readonly DependencyProperty IpProperty = DependencyProperty.Register("Ip", typeof(string), typeof(ExeptionItemUC));

@@ -140,9 +140,13 @@ namespace VpnClient.CustomUserControls
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        BorderImgCountry.Background = new ImageBrush(new BitmapImage(new Uri(ipLocation.flag)));
-
-
+                        try
+                        {
+                            BorderImgCountry.Background = new ImageBrush(new BitmapImage(new Uri(ipLocation.flag)));
+                        }
+                        catch (Exception)
+                        {
+                        }
                     });
                 }
                 Application.Current.Dispatcher.Invoke(() =>

@@ -74,6 +74,7 @@ namespace VpnClient.CustomUserControls
         {
             string theDownloadUrl = RemoveHttps(MediaSource);
             string cacheFolder = Utilitis.PublicClass.GetCurrentDirectori() + "\\Cache\\";
+            System.IO.Directory.CreateDirectory(cacheFolder);
             string fileName = cacheFolder + idNotifMore+Utilitis.PublicClass.GetNameUrl(MediaSource);
 
             mediacontrol.Source = null;

@@ -81,13 +81,14 @@ namespace VpnClient.CustomUserControls
             // Navigation has to wait for this event because CoreWebView2 does not exist before
             // initialization completes.
             webView.CoreWebView2InitializationCompleted += WebView_CoreWebView2InitializationCompleted;
+            webView.EnsureCoreWebView2Async();
           
         }
 
 
         private void WebView_CoreWebView2InitializationCompleted(object sender, Microsoft.Web.WebView2.Core.CoreWebView2InitializationCompletedEventArgs e)
         {
-            webView.CoreWebView2.Navigate(htmlPath);
+            webView.CoreWebView2.Navigate(new System.Uri(htmlPath).AbsoluteUri);
             webView.DefaultBackgroundColor = System.Drawing.Color.Transparent;
 
         }

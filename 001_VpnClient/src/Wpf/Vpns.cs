@@ -148,7 +148,8 @@ namespace VpnClient.Wpf
 				dialer = new RasDialer();
 				dialer.EntryName = "Server1";
 				dialer.PhoneBookPath = pathConnection;
-				dialer.DialCompleted += (s, e) =>
+				// RAS completes on a thread of its own; Application.Windows may only be read on the UI thread.
+				dialer.DialCompleted += (s, e) => Application.Current.Dispatcher.Invoke(() =>
 				{
 					var rasConnection = RasConnection.GetActiveConnectionByName("Server1", pathConnection);
 					if (rasConnection != null)
@@ -165,7 +166,7 @@ namespace VpnClient.Wpf
 					{
 						ChangeUiToUnConnected();
 					}
-				};
+				});
 				dialer.StateChanged += Dialer_StateChanged;
 				PublicClass.Log(PublicClass.GetCurrentDirectori() + @"\logVpnWelvitro.txt", "Vpn Updated Time:" + DateTime.Now.Second);
 				try
@@ -655,11 +656,12 @@ namespace VpnClient.Wpf
 
 			firstTimeConnect = true;
 			
-			// ConnectedUC's counters are not cleared here, so every call adds the current session
-			// values to the saved totals again.
+			// The session's counters are cleared once added, so a later call adds nothing twice.
 			Properties.Settings.Default.DownloadBytes += ConnectedUC.DownladBytes;
 			Properties.Settings.Default.UploadBytes += ConnectedUC.UploadBytes;
 			Properties.Settings.Default.Save();
+			ConnectedUC.DownladBytes = 0;
+			ConnectedUC.UploadBytes = 0;
 
 			winIndex.Dispatcher.Invoke(new Action(() =>
 			{

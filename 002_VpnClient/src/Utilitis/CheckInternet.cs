@@ -45,7 +45,7 @@ namespace VpnClient.Utilitis
                     }
                     httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     if (httpWebResponse.StatusCode == HttpStatusCode.OK) return true;
-                    File.AppendAllText("c:/3.txt", " Cause of no internet is:  " + httpWebResponse.StatusCode.ToString());
+                    PublicClass.Log("c:/3.txt", " Cause of no internet is:  " + httpWebResponse.StatusCode.ToString());
 
                     return CheckInternetWithRestClient("https://www.google.com/", myProxy);
 
@@ -53,7 +53,7 @@ namespace VpnClient.Utilitis
                 catch (Exception c)
                 {
 
-                    File.AppendAllText("c:/3.txt", c.Message);
+                    PublicClass.Log("c:/3.txt", c.Message);
                     return CheckInternetWithRestClient("https://www.google.com/", myProxy);
                 }
 
@@ -117,7 +117,7 @@ namespace VpnClient.Utilitis
             {
                 return true;
             }
-            File.AppendAllText("c:/3.txt", " Cause of no internet is (Google):  " + response.StatusCode.ToString());
+            PublicClass.Log("c:/3.txt", " Cause of no internet is (Google):  " + response.StatusCode.ToString());
             return CheckForInternetConnection(10000, "https://www.aparat.com/", myProxy);
 
         }

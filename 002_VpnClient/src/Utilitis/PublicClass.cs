@@ -622,7 +622,7 @@ namespace VpnClient.Utilitis
             {
                 try
                 {
-                    return System.Net.Dns.GetHostAddresses(RemovePortFromString(host))[0];
+                    return System.Net.Dns.GetHostAddresses(RemovePortFromString(host)).First(a => a.AddressFamily == AddressFamily.InterNetwork);
                 }
                 catch (Exception)
                 {

@@ -404,10 +404,11 @@ namespace VpnClient.Wpf.CustomUserControls
 
             PublicClass.Log("logVpnWelvitro.txt",filePath);
 
-            // Any write failure, such as a missing Cache folder or a locked file, is swallowed,
-            // and the path is still returned.
+            // Any write failure, such as a locked file, is swallowed, and the path is still
+            // returned.
             try
             {
+                Directory.CreateDirectory(PathCache);
                 using (StreamWriter outputFile = new StreamWriter(filePath))
                 {
                     outputFile.WriteLine(strMyDiv);

@@ -219,7 +219,7 @@ namespace VpnClient.Wpf.CustomUserControls
                             {
                                 if (request.all_log[0].next_page_url != null)
                                 {
-                                    request = await JsonToClass.GetLogsAsync(urlApp, proxy, username, password);
+                                    request = await JsonToClass.GetCustomLogsAsync(urlApp, proxy, username, password, request.all_log[0].next_page_url);
                                     if (request != null)
                                         if (request.all_log.Count > 0)
                                             lst.AddRange(request.all_log[0].data);

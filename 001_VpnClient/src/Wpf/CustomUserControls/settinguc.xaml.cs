@@ -59,18 +59,16 @@ namespace VpnClient.Wpf.CustomUserControls
                 PackIconDriverFix.Kind = MaterialDesignThemes.Wpf.PackIconKind.ChevronLeft;
             }
 
+            // Toggle Btn Is Old Window
+            if (Properties.Settings.Default.IsOldWindow == 2d)
+            {
+                ToggleBtnIsOldWindow.IsChecked = true;
+            }
+
             // Check Cahce Directorty Size
             try
             {
-                // The toggle restore below shares this try, so a failure reading the cache size
-                // also leaves ToggleBtnIsOldWindow unchecked.
                 txtCacheStorage.Text = AutoByteSize.ToPrettySize(PublicClass.DirSize(new DirectoryInfo(NotificationListUC.PathCache)), 0);
-
-                // Toggle Btn Is Old Window
-                if (Properties.Settings.Default.IsOldWindow == 2d)
-                {
-                    ToggleBtnIsOldWindow.IsChecked = true;
-                }
             }
             catch (Exception e)
             {
@@ -142,19 +140,26 @@ namespace VpnClient.Wpf.CustomUserControls
 
         private void BtnClearCache_Click(object sender, RoutedEventArgs e)
         {
-            // Only top-level files are listed, and this call sits outside any try, so a missing
-            // cache directory throws here.
-            string[] DirPath = Directory.GetFiles(NotificationListUC.PathCache);
-            foreach (string item in DirPath)
+            // Only top-level files are listed. A missing cache directory is logged, as in
+            // Initialize.
+            try
             {
-                try
+                string[] DirPath = Directory.GetFiles(NotificationListUC.PathCache);
+                foreach (string item in DirPath)
                 {
-                    File.Delete(item);
+                    try
+                    {
+                        File.Delete(item);
+                    }
+                    catch (Exception) { }
                 }
-                catch (Exception) { }
-            }
 
-            txtCacheStorage.Text = AutoByteSize.ToPrettySize(PublicClass.DirSize(new DirectoryInfo(NotificationListUC.PathCache)), 0);
+                txtCacheStorage.Text = AutoByteSize.ToPrettySize(PublicClass.DirSize(new DirectoryInfo(NotificationListUC.PathCache)), 0);
+            }
+            catch (Exception ex)
+            {
+                PublicClass.Log("LogInfo.txt", ex.Message);
+            }
         }
 
         /// <summary>

@@ -40,6 +40,8 @@ namespace VpnClient.Wpf.CustomWindows
 
         public winIndex()
         {
+            // The disconnected view in GridConnections reads the protocol while the XAML loads.
+            Application.Current.Resources["StrServerProtocol"] = VpnClient.Properties.Settings.Default.ServerType;
             this.InitializeComponent();
             this.Initialize();
             this.ShowPopUp();
@@ -116,6 +118,7 @@ namespace VpnClient.Wpf.CustomWindows
                 DialogHostUpdateInstall.IsOpen = true;
             }
             Vpns.winIndexStatic = this;
+            Application.Current.Resources["VisibilityAnimTimer"] = Visibility.Hidden;
             VpnClient.Utilitis.PublicClass.Log("logVpnWelvitro.txt", " Closing winIndex-->Initilize ");
             if (VpnClient.Properties.Settings.Default.Dark == true)
                 PackIconChangeTheme.Kind = PackIconKind.ToggleSwitchOff;
@@ -151,7 +154,7 @@ namespace VpnClient.Wpf.CustomWindows
                 VpnClient.Wpf.CustomUserControls.ServersIndexUC severIndex = new VpnClient.Wpf.CustomUserControls.ServersIndexUC();
                 if (VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.Random.ToString() || VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.AutoSelected.ToString())
                 {
-                    this.SelectRandomServerAndProtocol(severIndex);
+                    await this.SelectRandomServerAndProtocol(severIndex);
 
                 }
                 else if (VpnClient.Properties.Settings.Default.ServerName == VpnClient.ViewModel.ConfigType.Config.Random.ToString() || VpnClient.Properties.Settings.Default.ServerName == VpnClient.ViewModel.ConfigType.Config.AutoSelected.ToString())
@@ -317,7 +320,7 @@ namespace VpnClient.Wpf.CustomWindows
                     });
                     GridAnim.IsEnabled = false;
                     Anim.IsEnabled = false;
-                    Vpns.ChangeUiToConnected();
+                    Vpns.ChangeUiToUnConnected();
                     BtnTelgramProxy.Visibility = Visibility.Collapsed;
 
                 }
@@ -505,7 +508,7 @@ namespace VpnClient.Wpf.CustomWindows
         }
 
 
-        private async void SelectRandomServerAndProtocol(ServersIndexUC severIndex)
+        private async Task SelectRandomServerAndProtocol(ServersIndexUC severIndex)
         {
             List<ConfigUserControl> configList = await severIndex.GetLisConfig();
             Random rand = new Random();
@@ -1192,9 +1195,9 @@ namespace VpnClient.Wpf.CustomWindows
                         if (request[0].Notifications.Count > 0)
                         {
                             VpnClient.CustomUserControls.NotificationMoreUC.Id = request[0].Notifications[0].id;
-                            VpnClient.CustomUserControls.NotificationMoreUC notificationMore = new VpnClient.CustomUserControls.NotificationMoreUC { EnTime = request[0].Notifications[0].create_at, FaTime = request[0].Notifications[0].iran_time, EnTitle = request[0].Notifications[0].eng_title, FaTitle = request[0].Notifications[0].per_title, EnNoteImportant = request[0].Notifications[0].eng_important, FaNoteImportant = request[0].Notifications[0].per_important, UriImageSlider = VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0].Image_notification, ViewCount = request[0].Notifications[0].View_notification };
+                            VpnClient.CustomUserControls.NotificationMoreUC notificationMore = new VpnClient.CustomUserControls.NotificationMoreUC { EnTime = request[0].Notifications[0].create_at, FaTime = request[0].Notifications[0].iran_time, EnTitle = request[0].Notifications[0].eng_title, FaTitle = request[0].Notifications[0].per_title, EnNoteImportant = request[0].Notifications[0].eng_important, FaNoteImportant = request[0].Notifications[0].per_important, UriImageSlider = VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0].image_notification, ViewCount = request[0].Notifications[0].View_notification };
                             notificationMore.MediaElement.idNotifMore = request[0].Notifications[0].id.ToString();
-                            notificationMore.MediaElement.MediaSource = VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0].Image_notification;
+                            notificationMore.MediaElement.MediaSource = VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0].image_notification;
                             if (Properties.Settings.Default.En)
                             {
                                 notificationMore.FaTime = "";
@@ -1208,7 +1211,7 @@ namespace VpnClient.Wpf.CustomWindows
                                 notificationMore.EnTitle = "";
                             }
                             List<string> listMedia = new List<string>();
-                            listMedia.Add(VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0].Image_notification);
+                            listMedia.Add(VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0].image_notification);
                             VpnClient.Utilitis.PublicClass.Log("logVpnWelvitro.txt", " Notification==>Default Image Looks Good ");
                             if (request[0].Notifications[0].Image_slider != null)
                             {

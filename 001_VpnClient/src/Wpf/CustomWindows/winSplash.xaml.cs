@@ -35,8 +35,8 @@ namespace VpnClient.Wpf.CustomWindows
         /// </summary>
         public static List<string> MediaPlayerListIsDownlading;
         /// <summary>
-        /// Seconds since midnight, not a full timestamp. Example: a start at 10:00:00 stores
-        /// 36000.0, and CheckTime waits until the clock passes 36007.5.
+        /// The start in seconds on the UTC clock, so that neither midnight nor a daylight-saving
+        /// change holds the splash. CheckTime waits until the clock passes it by 7.5.
         /// </summary>
         public double myDateTime;
 
@@ -154,7 +154,7 @@ namespace VpnClient.Wpf.CustomWindows
             PublicClass.Log("logVpnWelvitro.txt", " DrWelvitro Is statred 2");
             // Taken after theme and preferences are set, so the minimum splash time counts from
             // here rather than from process start.
-            myDateTime = DateTime.Now.TimeOfDay.TotalSeconds;
+            myDateTime = (DateTime.UtcNow - DateTime.MinValue).TotalSeconds;
             // Progress log.
             PublicClass.Log("logVpnWelvitro.txt", " DrWelvitro Is statred 3");
 
@@ -588,7 +588,7 @@ namespace VpnClient.Wpf.CustomWindows
             while (true)
             {
                 // Returns once more than 7.5 s have passed.
-                if (DateTime.Now.TimeOfDay.TotalSeconds > myDateTime + 7.5)
+                if ((DateTime.UtcNow - DateTime.MinValue).TotalSeconds > myDateTime + 7.5)
                     return;
                 // Waits one second between checks.
                 await Task.Delay(1000);
@@ -755,6 +755,8 @@ namespace VpnClient.Wpf.CustomWindows
                 Application.Current.Resources["StrSnakbarIntallUpdate"] = "Intall Update";
                 Application.Current.Resources["StrByPassFilter"] = "ByPass Filter";
                 Application.Current.Resources["StrDataUsage"] = "Data Usage";
+                Application.Current.Resources["StrDataUsageDesc"] = "Shows the data downloaded and uploaded through the VPN since the last reset. Reset sets both counters to zero.";
+                Application.Current.Resources["StrLanguageDesc"] = "Choose the language of the app: English or Persian. The change applies at once and is kept for the next start.";
                 Application.Current.Resources["StrDownloadBytes"] = "DownloadBytes";
                 Application.Current.Resources["StrUploadBytes"] = "UploadBytes";
                 Application.Current.Resources["StrReset"] = "Reset";
@@ -834,8 +836,8 @@ namespace VpnClient.Wpf.CustomWindows
                 if (Users != null)
                 {
                     // Filled from the first user entry.
-                    Application.Current.Resources["StrExpireDateAns"] = Users[0].iran_expdate;
-                    Application.Current.Resources["StrFirstLoginAns"] = Users[0].iran_flogin_date;
+                    Application.Current.Resources["StrExpireDateAns"] = Users[0].userList[0].expdate;
+                    Application.Current.Resources["StrFirstLoginAns"] = Users[0].userList[0].flogin_date;
                 }
 
                 // ServerName is copied from the stored name for this language and saved right
@@ -933,6 +935,8 @@ namespace VpnClient.Wpf.CustomWindows
                 Application.Current.Resources["StrSnakbarIntallUpdate"] = "نصب اپدیت";
                 Application.Current.Resources["StrByPassFilter"] = "دور زدن فیلتر";
                 Application.Current.Resources["StrDataUsage"] = "مصرف داده";
+                Application.Current.Resources["StrDataUsageDesc"] = "میزان دانلود و آپلود از طریق vpn از آخرین بازنشانی را نشان می دهد. بازنشانی هر دو را صفر می کند.";
+                Application.Current.Resources["StrLanguageDesc"] = "زبان برنامه را انتخاب کنید: انگلیسی یا فارسی. تغییر بلافاصله اعمال و برای اجرای بعدی ذخیره می شود.";
                 Application.Current.Resources["StrDownloadBytes"] = "میزان دانلود";
                 Application.Current.Resources["StrUploadBytes"] = "میزان آپلود";
                 Application.Current.Resources["StrReset"] = "بازنشانی";
@@ -1015,8 +1019,8 @@ namespace VpnClient.Wpf.CustomWindows
                 // Filled from the first user's list entry.
                 if (Users != null)
                 {
-                    Application.Current.Resources["StrExpireDateAns"] = Users[0].userList[0].expdate;
-                    Application.Current.Resources["StrFirstLoginAns"] = Users[0].userList[0].flogin_date;
+                    Application.Current.Resources["StrExpireDateAns"] = Users[0].iran_expdate;
+                    Application.Current.Resources["StrFirstLoginAns"] = Users[0].iran_flogin_date;
                 }
 
                 // The stored name for this language is shown and saved as the current server name.

@@ -152,7 +152,8 @@ namespace VpnClient.Wpf.Pages
             {
                 try
                 {
-                    if (int.Parse(result[0].userList[0].day) > 0)
+                    // As at start-up: days left, or failing that hours left.
+                    if (int.Parse(result[0].userList[0].day) > 0 || int.Parse(result[0].userList[0].hour) > 0)
                     {
                         return result;
                     }

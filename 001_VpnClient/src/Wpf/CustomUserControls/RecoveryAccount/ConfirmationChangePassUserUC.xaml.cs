@@ -55,7 +55,7 @@ namespace VpnClient.Wpf.CustomUserControls.RecoveryAccount
             {
                 // In username mode the confirmation box is collapsed and the SMS box moves up into
                 // its row, so no empty row is left.
-                TxtTitle.Text = Application.Current.Resources["StrChangeUsename"] as string;
+                TxtTitle.Text = Application.Current.Resources["StrChangeUsername"] as string;
                 TxtSubTitle.Text = Application.Current.Resources["StrInsertInfo"] as string;
                 HintAssist.SetHint(TextBoxUserPass, Application.Current.Resources["StrUserNameNew"] as string);
                 Grid.SetRow(BorderSMS, 2);
