@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Threading.Tasks;
 using PanelServer;
 using VpnClient.Utilitis;
@@ -19,24 +18,10 @@ namespace VpnClient.Tests
                 Assert.True(await CheckInternet.CheckConnection("http://" + server.UrlApi + "/login", null));
             }
 
-            // On failure it appends to "c:/3.txt", a relative path on Linux. Its later probes
-            // (google, aparat) go through the saved proxy, where nothing listens either.
-            string folder = Path.Combine(Environment.CurrentDirectory, "c:");
-            bool made = !Directory.Exists(folder);
-            Directory.CreateDirectory(folder);
-            try
-            {
-                int dead = FixedReply.FreePort();
-                MyProxy proxy = new MyProxy("1", "127.0.0.1", dead, "vpn", "secret");
-                Assert.False(await CheckInternet.CheckConnection("http://127.0.0.1:" + dead + "/login", proxy));
-            }
-            finally
-            {
-                if (made)
-                {
-                    Directory.Delete(folder, true);
-                }
-            }
+            // Its later probes (google, aparat) go through the saved proxy, where nothing listens.
+            int dead = FixedReply.FreePort();
+            MyProxy proxy = new MyProxy("1", "127.0.0.1", dead, "vpn", "secret");
+            Assert.False(await CheckInternet.CheckConnection("http://127.0.0.1:" + dead + "/login", proxy));
         }
     }
 }

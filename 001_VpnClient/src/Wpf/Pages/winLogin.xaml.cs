@@ -152,8 +152,7 @@ namespace VpnClient.Wpf.Pages
             {
                 try
                 {
-                    // As at start-up: days left, or failing that hours left.
-                    if (int.Parse(result[0].userList[0].day) > 0 || int.Parse(result[0].userList[0].hour) > 0)
+                    if (int.Parse(result[0].userList[0].day) > 0)
                     {
                         return result;
                     }
