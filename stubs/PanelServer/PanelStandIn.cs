@@ -42,10 +42,7 @@ namespace PanelServer
             payments = Rows(accountData["payments"]);
             if (port == 0)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                port = FreePort();
             }
             Port = port;
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -54,6 +51,16 @@ namespace PanelServer
         }
 
         public int Port { get; }
+
+        /// <summary>A port on 127.0.0.1 that nothing listens on now.</summary>
+        public static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
 
         /// <summary>The value for the setting UrlApi (host and port, no scheme).</summary>
         public string UrlApi => "127.0.0.1:" + Port;

@@ -19,7 +19,7 @@ namespace VpnClient.Tests
             }
 
             // Its later probes (google, aparat) go through the saved proxy, where nothing listens.
-            int dead = FixedReply.FreePort();
+            int dead = PanelStandIn.FreePort();
             MyProxy proxy = new MyProxy("1", "127.0.0.1", dead, "vpn", "secret");
             Assert.False(await CheckInternet.CheckConnection("http://127.0.0.1:" + dead + "/login", proxy));
         }

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using PanelServer;
 using VpnClient.Utilitis;
 using VpnClient.ViewModel;
 using Xunit;
@@ -66,7 +66,7 @@ namespace VpnClient.Tests
         [Fact]
         public async Task ADeadPortGivesTheFallbacks()
         {
-            string url = "127.0.0.1:" + FixedReply.FreePort();
+            string url = "127.0.0.1:" + PanelStandIn.FreePort();
             ProgramSettings.Set("UrlAccounts", "http://" + url);
             Assert.Null(await JsonToClass.GetServersAsync(url, null));
             Assert.Null(await JsonToClass.GetLoginAsync(url, "sara", "sara-pass", null));
@@ -82,7 +82,7 @@ namespace VpnClient.Tests
 
         public FixedReply(int status, string body)
         {
-            UrlApi = "127.0.0.1:" + FreePort();
+            UrlApi = "127.0.0.1:" + PanelStandIn.FreePort();
             listener.Prefixes.Add("http://" + UrlApi + "/");
             listener.Start();
             byte[] bytes = Encoding.UTF8.GetBytes(body);
@@ -108,15 +108,6 @@ namespace VpnClient.Tests
         }
 
         public string UrlApi { get; }
-
-        public static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         public void Dispose()
         {

@@ -178,7 +178,7 @@ namespace VpnClient.Tests
             string[] paths = { ProxyMethods.proxyListPath, ProxyMethods.proxyPath };
             ProxyMethods.proxyListPath = Path.Combine(folder, "Proxies.Data");
             ProxyMethods.proxyPath = Path.Combine(folder, "Proxy.Data");
-            int port = FixedReply.FreePort();
+            int port = PanelStandIn.FreePort();
             Process socks = Process.Start(new ProcessStartInfo("microsocks", "-i 127.0.0.1 -p " + port + " -u vpn -P secret") { UseShellExecute = false });
             try
             {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using VpnClient.Utilities;
 
 namespace VpnClient.Utilitis
 {
@@ -41,7 +41,7 @@ namespace VpnClient.Utilitis
                     {
                         return;
                     }
-                    RunNetsh("advfirewall firewall add rule name=\"" + safeName + "\" dir=out action=block program=\"" + fullPath + "\" enable=yes");
+                    TunnelProcess.RunHidden("netsh", "advfirewall firewall add rule name=\"" + safeName + "\" dir=out action=block program=\"" + fullPath + "\" enable=yes");
                     lines.Add(safeName + Separator + fullPath);
                     WriteLines(lines);
                 }
@@ -57,7 +57,7 @@ namespace VpnClient.Utilitis
             {
                 lock (appsFileLock)
                 {
-                    RunNetsh("advfirewall firewall delete rule name=\"" + safeName + "\" program=\"" + fullPath + "\"");
+                    TunnelProcess.RunHidden("netsh", "advfirewall firewall delete rule name=\"" + safeName + "\" program=\"" + fullPath + "\"");
                     var lines = ReadLines();
                     lines.RemoveAll(line => IsLineOf(line, fullPath));
                     WriteLines(lines);
@@ -70,7 +70,7 @@ namespace VpnClient.Utilitis
         /// </summary>
         public static void StartFireWall()
         {
-            RunNetsh("advfirewall set allprofiles state on");
+            TunnelProcess.RunHidden("netsh", "advfirewall set allprofiles state on");
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace VpnClient.Utilitis
         /// </summary>
         public static void OffFireWall()
         {
-            RunNetsh("advfirewall set allprofiles state off");
+            TunnelProcess.RunHidden("netsh", "advfirewall set allprofiles state off");
         }
 
         /// <summary>
@@ -104,29 +104,6 @@ namespace VpnClient.Utilitis
         private static void WriteLines(List<string> lines)
         {
             File.WriteAllText(KillSwitchAppsPath, string.Concat(lines.Select(line => line + NewLine)));
-        }
-
-        /// <summary>
-        /// Runs netsh hidden and waits for it, so a rule is in place when the task ends. A failed
-        /// start is logged and the apps file is still kept.
-        /// </summary>
-        private static void RunNetsh(string arguments)
-        {
-            try
-            {
-                var startInfo = new ProcessStartInfo("netsh", arguments);
-                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                startInfo.CreateNoWindow = true;
-                startInfo.UseShellExecute = false;
-                using (var process = Process.Start(startInfo))
-                {
-                    process.WaitForExit();
-                }
-            }
-            catch (Exception ex)
-            {
-                PublicClass.Log(PublicClass.GetCurrentDirectori() + "\\logVpnInfoo.txt", "Eror: netsh " + arguments + " " + ex.Message);
-            }
         }
     }
 }
