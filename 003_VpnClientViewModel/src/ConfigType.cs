@@ -29,9 +29,7 @@ namespace VpnClient.ViewModel
             VpnOnly,
             L2tpOnly,
             Ikev2Only,
-            SstpOnly,
-            Random,
-            AutoSelected
+            SstpOnly
         };
     }
    

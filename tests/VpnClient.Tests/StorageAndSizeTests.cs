@@ -85,6 +85,14 @@ namespace VpnClient.Tests
         }
 
         [Fact]
+        public void AMissingIconFileIsNotLocked()
+        {
+            // Save and SaveImageFromWeb write the first file unless this answers locked. Mono does
+            // not refuse a second open of a file held for writing, so only this side is seen here.
+            Assert.False(PublicClass.IsFileLocked(new FileInfo(Path.Combine(folder, "IconConfig.png"))));
+        }
+
+        [Fact]
         public void WindowGeometryIsZeroUntilSavedThenReadBack()
         {
             UserPreferences._windowHeight = 500;

@@ -81,7 +81,8 @@ namespace VpnClient.CustomUserControls
             // Navigation has to wait for this event because CoreWebView2 does not exist before
             // initialization completes.
             webView.CoreWebView2InitializationCompleted += WebView_CoreWebView2InitializationCompleted;
-            webView.EnsureCoreWebView2Async();
+            if (Properties.Settings.Default.IsOldWindow != 2)
+                webView.EnsureCoreWebView2Async();
           
         }
 

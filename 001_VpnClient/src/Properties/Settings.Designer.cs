@@ -228,7 +228,7 @@ namespace VpnClient.Properties
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("1")]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
         public double IsOldWindow
         {
             get { return ((double)(this["IsOldWindow"])); }

@@ -55,12 +55,12 @@ namespace VpnClient.Wpf
 
 
 		/// <summary>
-		/// Recomputes only when IsOldWindow is already nonzero. Builds above 9000 store 1, all
+		/// Detects only while IsOldWindow is unset (0). Builds above 9000 store 1, all
 		/// others store 2, and the value is saved at once.
 		/// </summary>
 		public static void CheckBuildNumber()
 		{
-			if (Properties.Settings.Default.IsOldWindow != 0)
+			if (Properties.Settings.Default.IsOldWindow == 0)
 			{
 				int build = Environment.OSVersion.Version.Build;
 				if (build > 9000)

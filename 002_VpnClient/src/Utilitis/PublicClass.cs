@@ -92,7 +92,7 @@ namespace VpnClient.Utilitis
                 BitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(image));
 
-                using (FileStream filestream = System.IO.File.Open(filePath2, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                using (FileStream filestream = System.IO.File.Open(filePath2, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read))
                     encoder.Save(filestream);
                 return filePath2;
             }
@@ -101,6 +101,8 @@ namespace VpnClient.Utilitis
 
         public static bool IsFileLocked(FileInfo file)
         {
+            if (!file.Exists)
+                return false;
             try
             {
                 using (FileStream stream = file.Open(FileMode.Open, FileAccess.Write, FileShare.None))
@@ -113,7 +115,6 @@ namespace VpnClient.Utilitis
                 //the file is unavailable because it is:
                 //still being written to
                 //or being processed by another thread
-                //or does not exist (has already been processed)
                 return true;
             }
 

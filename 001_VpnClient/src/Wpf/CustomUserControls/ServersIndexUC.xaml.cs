@@ -256,10 +256,9 @@ namespace VpnClient.Wpf.CustomUserControls
         /// <summary>
         /// Builds the display order by scanning oldList repeatedly. The smart-config entry
         /// (SmartConfig or GlobalConfig) is taken once, when first seen, and also moves counter on
-        /// by one. Otherwise counter is the rank being searched for, 0 to 8: WELVITRO+, Binance,
-        /// ShadowSocks, OpenVPN, IKE, IKEv2, OpenConnect, PPTP, L2TP. Names with no rank here, such
-        /// as Kerio, SSmp, IpSec or any other key, never reach newList. A protocol added to the
-        /// menu needs a rank of its own. An empty oldList returns an empty list.
+        /// by one. Otherwise counter is the rank being searched for, 0 to 11: WELVITRO+, Binance,
+        /// ShadowSocks, OpenVPN, IKE, IKEv2, OpenConnect, PPTP, L2TP, Kerio, SSTP, IPsec. Names with
+        /// no rank here never reach newList. A protocol added to the menu needs a rank of its own. An empty oldList returns an empty list.
         /// </summary>
         public List<ConfigUserControl> SortProtocols(List<ConfigUserControl> oldList)
         {
@@ -338,7 +337,25 @@ namespace VpnClient.Wpf.CustomUserControls
                     i = 0;
                     counter++;
                 }
-                else if (i == oldList.Count - 1 && counter < 9)
+                else if (counter == 9 && string.Equals(oldList[i].Name, Config.KERIO.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                {
+                    newList.Add(oldList[i]);
+                    i = 0;
+                    counter++;
+                }
+                else if (counter == 10 && string.Equals(oldList[i].Name, Config.SSTP.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                {
+                    newList.Add(oldList[i]);
+                    i = 0;
+                    counter++;
+                }
+                else if (counter == 11 && string.Equals(oldList[i].Name, Config.IPSEC.ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                {
+                    newList.Add(oldList[i]);
+                    i = 0;
+                    counter++;
+                }
+                else if (i == oldList.Count - 1 && counter < 12)
                 {
                     counter++;
                     i = 0;

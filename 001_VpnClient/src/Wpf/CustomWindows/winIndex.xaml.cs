@@ -83,8 +83,8 @@ namespace VpnClient.Wpf.CustomWindows
             VpnClient.Utilitis.PublicClass.Log("logVpnWelvitro.txt", " Opening winIndex-->Initilize ");
             if (VpnClient.Properties.Settings.Default.ServerType == "")
             {
-                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.Random.ToString();
-                VpnClient.Properties.Settings.Default.ServerName = VpnClient.ViewModel.ConfigType.Config.Random.ToString();
+                VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.SMART.ToString();
+                VpnClient.Properties.Settings.Default.ServerName = VpnClient.ViewModel.ConfigType.Config.SMART.ToString();
             }
             string server = (string)VpnClient.Properties.Settings.Default.ServerType;
             if (VpnClient.Properties.Settings.Default.ServerType != "")
@@ -152,12 +152,12 @@ namespace VpnClient.Wpf.CustomWindows
             if (vpnPower == 0)
             {
                 VpnClient.Wpf.CustomUserControls.ServersIndexUC severIndex = new VpnClient.Wpf.CustomUserControls.ServersIndexUC();
-                if (VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.Random.ToString() || VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.AutoSelected.ToString())
+                if (VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.SMART.ToString() || VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.هوشمند.ToString())
                 {
                     await this.SelectRandomServerAndProtocol(severIndex);
 
                 }
-                else if (VpnClient.Properties.Settings.Default.ServerName == VpnClient.ViewModel.ConfigType.Config.Random.ToString() || VpnClient.Properties.Settings.Default.ServerName == VpnClient.ViewModel.ConfigType.Config.AutoSelected.ToString())
+                else if (VpnClient.Properties.Settings.Default.ServerName == VpnClient.ViewModel.ConfigType.Config.SMART.ToString() || VpnClient.Properties.Settings.Default.ServerName == VpnClient.ViewModel.ConfigType.Config.هوشمند.ToString())
                 {
                     this.SelectRandomServer();
 
@@ -518,7 +518,7 @@ namespace VpnClient.Wpf.CustomWindows
                 while (true)
                 {
                     int randomNumber = rand.Next(0, configList.Count - 1);
-                    if (configList[randomNumber].Name != VpnClient.ViewModel.ConfigType.Config.Random.ToString())
+                    if (configList[randomNumber].Name != VpnClient.ViewModel.ConfigType.Config.SMART.ToString())
                     {
                         foreach (var groupitem in VpnClient.Wpf.CustomWindows.winSplash.Servers)
                         {
