@@ -1,7 +1,8 @@
 // A plain stand-in for the program's panel service (http://{UrlApi}/api/...) and accounts service
 // (the setting UrlAccounts + /api/...), written for this project. The real services sign users in
 // and bill them, so they are not rebuilt: this one answers each endpoint Api.cs calls, in the reply
-// shapes JsonToClass reads, computing each reply from the request and the data files in Data/.
+// shapes JsonToClass reads, and the OpenVPN configs its server lists name, computing each reply
+// from the request and the data files in Data/.
 // No account has paid time unless a test's own call to Pay gives it some.
 using System;
 using System.Collections.Generic;
@@ -142,6 +143,20 @@ namespace PanelServer
                 Write(context.Response, 200, "text/html", "<html><body><h1>Panel sign-in</h1><form method=\"post\"><input name=\"username\"><input name=\"password\" type=\"password\"></form></body></html>");
                 return;
             }
+            string[] parts = path.Split('/');
+            if (parts.Length == 4 && parts[1] == "ovpn")
+            {
+                // /ovpn/{address}/{tcp|udp}: the OpenVPN client config of that server, as tcp_openvpn/udp_openvpn name it.
+                Dictionary<string, object> row = Rows(panel["servers"]).Concat(Rows(panel["binance"])).FirstOrDefault(s => Address(s) == parts[2] && Text(s, parts[3] + "_port") != "");
+                if (row == null)
+                {
+                    Write(context.Response, 404, "text/plain", "Not found");
+                    return;
+                }
+                string[] config = { "client", "dev tun", "proto " + parts[3], "remote " + parts[2] + " " + Text(row, parts[3] + "_port"), "resolv-retry infinite", "nobind", "persist-key", "persist-tun", "auth-user-pass", "verb 3", "" };
+                Write(context.Response, 200, "text/plain", string.Join("\r\n", config));
+                return;
+            }
             object reply;
             lock (accounts)
             {
@@ -155,10 +170,10 @@ namespace PanelServer
                         reply = Listed(notification != null, notification == null ? new object[0] : new object[] { notification });
                         break;
                     case "/api/apiAllServer":
-                        reply = Listed(true, Rows(panel["servers"]).GroupBy(s => Text(s, "Config_type")).Select(g => g.ToList()).ToList());
+                        reply = Listed(true, Rows(panel["servers"]).Select(s => new[] { WithConfigs(s, request) }).ToList());
                         break;
                     case "/api/apiAllBinance":
-                        reply = Listed(true, panel["binance"]);
+                        reply = Listed(true, Rows(panel["binance"]).Select(b => WithConfigs(b, request)).ToList());
                         break;
                     case "/api/apiAllSettings":
                         reply = Listed(true, new[] { panel["settings"] });
@@ -217,6 +232,26 @@ namespace PanelServer
         private static object Listed(bool ok, object list)
         {
             return new object[] { new Dictionary<string, object> { { "status", ok ? "True" : "False" }, { "0", list } } };
+        }
+
+        /// <summary>A copy of a server row whose OpenVPN ports become the addresses of its configs on this server.</summary>
+        private static Dictionary<string, object> WithConfigs(Dictionary<string, object> row, HttpListenerRequest request)
+        {
+            Dictionary<string, object> reply = new Dictionary<string, object>(row);
+            foreach (string proto in new[] { "tcp", "udp" })
+            {
+                if (Text(row, proto + "_port") != "")
+                {
+                    reply[proto + "_openvpn"] = "http://" + request.Url.Authority + "/ovpn/" + Address(row) + "/" + proto;
+                }
+            }
+            return reply;
+        }
+
+        /// <summary>A server's host: "address" in the server list, "ip" in the Binance list.</summary>
+        private static string Address(Dictionary<string, object> row)
+        {
+            return row.ContainsKey("ip") ? Text(row, "ip") : Text(row, "address");
         }
 
         private static Dictionary<string, object> Message(string status, string en, string pr)

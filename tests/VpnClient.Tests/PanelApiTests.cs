@@ -56,11 +56,31 @@ namespace VpnClient.Tests
         }
 
         [Fact]
-        public async Task ServersComeGroupedByConfigType()
+        public async Task ServersComeGroupedByConfigTypeOneRowPerServer()
         {
             var groups = await JsonToClass.GetServersAsync(url, null);
-            Assert.Equal(new[] { "OpenVPN", "IKEv2", "VPN" }, groups.Select(g => g.Key));
-            Assert.Equal(new[] { "Germany 1", "Netherlands" }, groups[0].SelectMany(list => list).Select(s => s.ipName));
+            Assert.Equal(new[] { "OPENVPN", "IKEV2", "VPN", "CISCO", "OPENCONNECT", "KERIO", "SSTP", "IPSEC", "ShadowSocks" }, groups.Select(g => g.Key));
+            // ServerCountryUc shows a row per inner list and reads its first server.
+            Assert.Equal(new[] { "Germany 1", "Netherlands" }, groups[0].Select(list => list[0].ipName));
+        }
+
+        [Fact]
+        public async Task AnOpenVpnServersConfigDownloadsWithItsAddressAndPort()
+        {
+            Server netherlands = (await JsonToClass.GetServersAsync(url, null))[0].ElementAt(1)[0];
+            string path = Path.Combine(Path.GetTempPath(), "cfg-" + Guid.NewGuid().ToString("N") + ".ovpn");
+            try
+            {
+                Assert.True(await PublicClass.SaveConfigOpenVpn(netherlands.tcp_openvpn, path));
+                string[] lines = File.ReadAllLines(path);
+                Assert.Contains("remote nl.vpn.example 1443", lines);
+                Assert.Contains("auth-user-pass", lines);
+                Assert.False(await PublicClass.SaveConfigOpenVpn(url + "/ovpn/nowhere.vpn.example/tcp", path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Fact]
@@ -68,6 +88,7 @@ namespace VpnClient.Tests
         {
             var servers = await JsonToClass.GetBinanceServersAsync(url, null);
             Assert.Equal("Binance Frankfurt", servers.Single().eng_nameserver);
+            Assert.Equal("http://" + url + "/ovpn/bn1.vpn.example/tcp", servers[0].tcp_openvpn);
             Assert.Equal("http://vpn-panel.example/upload/binance.png", servers[0].Photoserver.ToString());
         }
 
