@@ -258,7 +258,8 @@ namespace VpnClient.Wpf.CustomUserControls
         /// (SmartConfig or GlobalConfig) is taken once, when first seen, and also moves counter on
         /// by one. Otherwise counter is the rank being searched for, 0 to 11: WELVITRO+, Binance,
         /// ShadowSocks, OpenVPN, IKE, IKEv2, OpenConnect, PPTP, L2TP, Kerio, SSTP, IPsec. Names with
-        /// no rank here never reach newList. A protocol added to the menu needs a rank of its own. An empty oldList returns an empty list.
+        /// no rank here never reach newList. A protocol added to the menu needs a rank of its own. An
+        /// empty oldList returns an empty list.
         /// </summary>
         public List<ConfigUserControl> SortProtocols(List<ConfigUserControl> oldList)
         {
