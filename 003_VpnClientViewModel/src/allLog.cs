@@ -11,7 +11,7 @@ namespace VpnClient.ViewModel
 
         public string current_page { get; set; }
            public string from { get; set; }
-           public string MyPrlast_pageoperty { get; set; }
+           public string last_page { get; set; }
            public string next_page_url { get; set; }
            public string path { get; set; }
            public string per_page { get; set; }

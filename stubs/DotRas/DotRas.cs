@@ -89,7 +89,7 @@ namespace DotRas
         }
     }
 
-    public class RasPhoneBook
+    public class RasPhoneBook : IDisposable
     {
         public static readonly string AllUsersPath = @"C:\ProgramData\Microsoft\Network\Connections\Pbk\rasphone.pbk";
 
@@ -112,6 +112,11 @@ namespace DotRas
                 Entries.Add(entry);
             }
             Path = phoneBookPath;
+        }
+
+        // The stand-in holds no file watcher, so there is nothing to release.
+        public void Dispose()
+        {
         }
 
         internal static List<RasEntry> ReadEntries(string path)

@@ -15,7 +15,11 @@ namespace VpnClient.Tests
         {
             using (PanelStandIn server = new PanelStandIn())
             {
-                Assert.True(await CheckInternet.CheckConnection("http://" + server.UrlApi + "/login", null));
+                // The splash checks again and again: each check gives its connection back.
+                for (int i = 0; i < 4; i++)
+                {
+                    Assert.True(await CheckInternet.CheckConnection("http://" + server.UrlApi + "/login", null));
+                }
             }
 
             // Its later probes (google, aparat) go through the saved proxy, where nothing listens.

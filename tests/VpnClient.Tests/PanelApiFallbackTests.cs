@@ -63,6 +63,36 @@ namespace VpnClient.Tests
             }
         }
 
+        [Theory]
+        [InlineData("[]")]
+        [InlineData("<html>busy</html>")]
+        public async Task AReplyWithNoElementOrThatIsNotJsonGivesTheFallbacks(string body)
+        {
+            using (FixedReply reply = new FixedReply(200, body))
+            {
+                string url = reply.UrlApi;
+                Assert.Null(await JsonToClass.GetServersAsync(url, null));
+                Assert.Null(await JsonToClass.GetBinanceServersAsync(url, null));
+                AssertBlank(await JsonToClass.GetNitificationAsync(url, null));
+                Assert.Equal("google.com", (await JsonToClass.GetAppSettingAsync(url, null))[0].Array[0].app_windows);
+                Assert.Equal("Unknown", (await JsonToClass.GetIpLocation(url, null)).countryNameEng);
+                ArrayQuestion questions = await JsonToClass.GetQuestions(url, null);
+                Assert.Equal("false", questions.status);
+                Assert.Empty(questions.Questions);
+            }
+        }
+
+        [Fact]
+        public async Task AnEmptyServerListIsLeftOut()
+        {
+            using (FixedReply reply = new FixedReply(200, "[{\"status\":\"True\",\"0\":[[],[{\"Config_type\":\"VPN\",\"ipName\":\"Germany\"}]]}]"))
+            {
+                var group = Assert.Single(await JsonToClass.GetServersAsync(reply.UrlApi, null));
+                Assert.Equal("VPN", group.Key);
+                Assert.Equal("Germany", Assert.Single(group)[0].ipName);
+            }
+        }
+
         [Fact]
         public async Task ADeadPortGivesTheFallbacks()
         {

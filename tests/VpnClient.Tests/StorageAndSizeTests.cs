@@ -93,6 +93,18 @@ namespace VpnClient.Tests
         }
 
         [Fact]
+        public void AServersIconFromTheWebIsOnDiskWhenItsPathIsReturned()
+        {
+            string body = new string('x', 200000);
+            using (FixedReply icon = new FixedReply(200, body))
+            {
+                string path = Path.Combine(folder, "IconCountry.png");
+                Assert.Equal(path, PublicClass.SaveImageFromWeb("http://" + icon.UrlApi + "/de.png", path, Path.Combine(folder, "IconCountry1.png")));
+                Assert.Equal(body.Length, new FileInfo(path).Length);
+            }
+        }
+
+        [Fact]
         public void WindowGeometryIsZeroUntilSavedThenReadBack()
         {
             UserPreferences._windowHeight = 500;

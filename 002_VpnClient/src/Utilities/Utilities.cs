@@ -59,6 +59,7 @@ namespace VpnClient.Wpf
                     vpnEntry.Options.RequirePap = true;
                            
                     bool newEntry = vpnEntry.Update();
+                    rasPhoneBook.Dispose();
                 }
                 else
                 {
@@ -78,6 +79,7 @@ namespace VpnClient.Wpf
                     vpnEntry.Options.RequirePap = true;
                            
                     bool newEntry = vpnEntry.Update();
+                    rasPhoneBook.Dispose();
                 }
 
             });
@@ -92,15 +94,15 @@ namespace VpnClient.Wpf
             }
             else if (StrvpnStrategy == ConfigType.Config.L2tpOnly.ToString())
             {
-                nothing = RasVpnStrategy.PptpOnly;
+                nothing = RasVpnStrategy.L2tpOnly;
             }
             else if (StrvpnStrategy == ConfigType.Config.Ikev2Only.ToString())
             {
-                nothing = RasVpnStrategy.IkeV2First;
+                nothing = RasVpnStrategy.IkeV2Only;
             }
             else if (StrvpnStrategy == ConfigType.Config.SstpOnly.ToString())
             {
-                nothing = RasVpnStrategy.L2tpFirst;
+                nothing = RasVpnStrategy.SstpOnly;
             }
 
             return nothing;

@@ -195,7 +195,7 @@ namespace VpnClient.Utilitis
             RestRequest request = new RestRequest(Method.POST);
             request.AddHeader("Accept", "application/json");
             request.AddHeader("Accept-Charset", "utf-8");
-            request.AddHeader("ContentType", "application/x-www-form-urlencoded; charset=UTF-8");
+            request.AddHeader("Content-Type", "application/x-www-form-urlencoded; charset=UTF-8");
             //  Use HttpToSocks5Proxy to connect to the server
             if (myProxy != null)
             {

@@ -43,9 +43,11 @@ namespace VpnClient.Utilitis
                         HttpToSocks5Proxy httpToSocks5Proxy = new HttpToSocks5Proxy(myProxy.Address, myProxy.Port, myProxy.Username, myProxy.Password);
                         httpWebRequest.Proxy = httpToSocks5Proxy;
                     }
-                    httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                    if (httpWebResponse.StatusCode == HttpStatusCode.OK) return true;
-                    PublicClass.Log("c:/3.txt", " Cause of no internet is:  " + httpWebResponse.StatusCode.ToString());
+                    using (httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+                    {
+                        if (httpWebResponse.StatusCode == HttpStatusCode.OK) return true;
+                        PublicClass.Log("c:/3.txt", " Cause of no internet is:  " + httpWebResponse.StatusCode.ToString());
+                    }
 
                     return CheckInternetWithRestClient("https://www.google.com/", myProxy);
 
@@ -83,6 +85,10 @@ namespace VpnClient.Utilitis
             {
 
                 return false;
+            }
+            finally
+            {
+                myPing.Dispose();
             }
 
         }

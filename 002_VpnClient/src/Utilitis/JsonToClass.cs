@@ -17,9 +17,25 @@ namespace VpnClient.Utilitis
     public static class JsonToClass
     {
         /// <summary>
+        /// Deserialize that gives null for a body that cannot be parsed, so the caller's fallback
+        /// is returned instead of the task faulting.
+        /// </summary>
+        private static T TryDeserialize<T>(JsonSerializer deserial, IRestResponse response) where T : class
+        {
+            try
+            {
+                return deserial.Deserialize<T>(response);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Runs on the thread pool and returns the servers grouped by config type. Returns null
-        /// when the body is empty, no response arrived, or the first element's status is not
-        /// "True".
+        /// when the body is empty or cannot be parsed, no response arrived, or there is no first
+        /// element whose status is "True".
         /// </summary>
         public static Task<List<IGrouping<string, List<Server>>>> GetServersAsync(string urlApi,MyProxy myProxy)
         {
@@ -40,17 +56,18 @@ namespace VpnClient.Utilitis
 
                 JsonSerializer deserial = new JsonSerializer();
 
-                var msgHistory = deserial.Deserialize<List<ArrayServer>>(response);
+                var msgHistory = TryDeserialize<List<ArrayServer>>(deserial, response);
                 // The status compare is case-sensitive, so "true" or "TRUE" from the service
-                // counts as a failure.
-                if (msgHistory[0].status != "True")
+                // counts as a failure, as does a reply with no element or one that cannot be
+                // parsed.
+                if (msgHistory == null || msgHistory.Count == 0 || msgHistory[0].status != "True")
                 {
                     return null;
                 }
                 // Groups the server lists by the Config_type of each list's first server, so each
                 // group key is one config type and each group holds whole server lists, not single
-                // servers.
-                var servers = msgHistory[0].serverlist.GroupBy(a => a[0].Config_type).ToList();
+                // servers. Empty server lists have no first server and are left out.
+                var servers = msgHistory[0].serverlist.Where(a => a.Count > 0).GroupBy(a => a[0].Config_type).ToList();
 
                 // Built from the grouping result only after the status check has passed.
                 List<IGrouping<string, List<Server>>> serversItems = new List<IGrouping<string, List<Server>>>();
@@ -62,8 +79,6 @@ namespace VpnClient.Utilitis
                     var servr = group.SelectMany(x => x);
                     if (servr != null)
                     {
-                        // First() throws if every list in the group is empty. The exception
-                        // escapes the task and faults it rather than returning null.
                         var g = servr.First();
                         if (g != null)
                         {
@@ -79,8 +94,8 @@ namespace VpnClient.Utilitis
         }
 
         /// <summary>
-        /// Returns the server list of the first element. Returns null on an empty body or when
-        /// status is not "True".
+        /// Returns the server list of the first element. Returns null on an empty body, a body that
+        /// cannot be parsed, or when there is no first element whose status is "True".
         /// </summary>
         public static Task<List<BinanceServer>> GetBinanceServersAsync(string urlApi, MyProxy myProxy)
         {
@@ -97,9 +112,9 @@ namespace VpnClient.Utilitis
                 }
 
                 JsonSerializer deserial = new JsonSerializer();
-                var msgHistory = deserial.Deserialize<List<ArrayBinanceServer>>(response);
+                var msgHistory = TryDeserialize<List<ArrayBinanceServer>>(deserial, response);
 
-                if (msgHistory[0].status != "True")
+                if (msgHistory == null || msgHistory.Count == 0 || msgHistory[0].status != "True")
                 {
                     return null;
                 }
@@ -110,8 +125,8 @@ namespace VpnClient.Utilitis
         }
 
         /// <summary>
-        /// Never returns null for an empty body or a failed status. It returns one element with a
-        /// single blank notification, so callers can index [0] without a null check.
+        /// Never returns null for an empty or unparsable body or a failed status. It returns one
+        /// element with a single blank notification, so callers can index [0] without a null check.
         /// </summary>
         public static Task<List<ArrayNotif>> GetNitificationAsync(string urlApi, MyProxy myProxy)
         {
@@ -132,8 +147,8 @@ namespace VpnClient.Utilitis
                     // as a failure.
                     return new List<ArrayNotif> { new ArrayNotif { status = "true", Notifications = new List<Notification> { new Notification { eng_title = "", per_title = "", eng_description = "", per_description = "" } } } };
                 }
-                var msgHistory = deserial.Deserialize<List<ArrayNotif>>(response);
-                if (msgHistory[0].status != "True")
+                var msgHistory = TryDeserialize<List<ArrayNotif>>(deserial, response);
+                if (msgHistory == null || msgHistory.Count == 0 || msgHistory[0].status != "True")
                 {
                     return new List<ArrayNotif> { new ArrayNotif { status = "true", Notifications = new List<Notification> { new Notification { eng_title = "", per_title = "", eng_description = "", per_description = "" } } } };
                 }
@@ -143,8 +158,7 @@ namespace VpnClient.Utilitis
         }
 
         /// <summary>
-        /// Same blank-notification fallback as GetNitificationAsync, but here a failed deserialize
-        /// also falls back instead of faulting the task.
+        /// Same blank-notification fallback as GetNitificationAsync, a failed deserialize included.
         /// </summary>
         public static Task<List<ArrayNotif>> GetNitificationIdAsync(string urlApi, string id, string language, string theme, MyProxy myProxy)
         {
@@ -179,8 +193,8 @@ namespace VpnClient.Utilitis
         }
 
         /// <summary>
-        /// On an empty body or a failed status, returns one setting whose app_windows is
-        /// "google.com", so callers always get a non-empty list.
+        /// On an empty or unparsable body or a failed status, returns one setting whose app_windows
+        /// is "google.com", so callers always get a non-empty list.
         /// </summary>
         public static Task<List<ArrayAppShare>> GetAppSettingAsync(string urlApi, MyProxy myProxy)
         {
@@ -196,8 +210,8 @@ namespace VpnClient.Utilitis
                     return new List<ArrayAppShare> { new ArrayAppShare { status = "true", Array = new List<AppSetting> { new AppSetting { app_windows = "google.com" } } } };
                 }
 
-                var msgHistory = deserial.Deserialize<List<ArrayAppShare>>(response);
-                if (msgHistory[0].status != "True")
+                var msgHistory = TryDeserialize<List<ArrayAppShare>>(deserial, response);
+                if (msgHistory == null || msgHistory.Count == 0 || msgHistory[0].status != "True")
                 {
                     return new List<ArrayAppShare> { new ArrayAppShare { status = "true", Array = new List<AppSetting> { new AppSetting { app_windows = "google.com" } } } };
                 }
@@ -228,9 +242,9 @@ namespace VpnClient.Utilitis
                     {
                         return new IpLocation { countryNamePer = "ناشناخته", countryNameEng = "Unknown", ip = "0,0,0,0" };
                     }
-                    var msgHistory = deserial.Deserialize<IpLocation>(response);
-                    // Deserialize can yield null when the body is the JSON literal null. That case
-                    // also maps to the "Unknown" location.
+                    var msgHistory = TryDeserialize<IpLocation>(deserial, response);
+                    // Deserialize yields null when the body is the JSON literal null, and a body
+                    // that cannot be parsed is taken as null. Both map to the "Unknown" location.
                     if (msgHistory == null)
                     {
                         return new IpLocation { countryNamePer = "ناشناخته", countryNameEng = "Unknown", ip = "0,0,0,0" };
@@ -270,7 +284,7 @@ namespace VpnClient.Utilitis
                     {
                         return new ArrayQuestion { status = "false", Questions = new List<Question>() };
                     }
-                    var msgHistory = deserial.Deserialize<ArrayQuestion>(response);
+                    var msgHistory = TryDeserialize<ArrayQuestion>(deserial, response);
                     if (msgHistory == null)
                     {
                         return new ArrayQuestion { status = "false", Questions = new List<Question>() };
@@ -291,8 +305,9 @@ namespace VpnClient.Utilitis
         }
 
         /// <summary>
-        /// Returns null when the reply cannot be parsed or its status is not "True". There is no
-        /// status-code or empty-body check, so an empty body reaches Deserialize.
+        /// Returns null when the reply cannot be parsed, has no element or its status is not
+        /// "True". There is no status-code or empty-body check, so an empty body reaches
+        /// Deserialize.
         /// </summary>
         public static Task<List<ArrayUser>> GetLoginAsync(string urlApi, string username, string password, MyProxy myProxy)
         {
@@ -312,7 +327,7 @@ namespace VpnClient.Utilitis
                 {
                     return null;
                 }
-                if (msgHistory[0].status != "True")
+                if (msgHistory == null || msgHistory.Count == 0 || msgHistory[0].status != "True")
                 {
                     return null;
                 }

@@ -15,6 +15,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
@@ -45,6 +46,7 @@ namespace VpnClient.Utilitis
             using (var mem = new MemoryStream(b))
             {
                 image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
                 image.StreamSource = mem;
                 image.EndInit();
             }
@@ -82,7 +84,7 @@ namespace VpnClient.Utilitis
                 BitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(image));
 
-                using (FileStream filestream = System.IO.File.Open(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read))
+                using (FileStream filestream = System.IO.File.Open(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
                     encoder.Save(filestream);
                 return filePath;
             }
@@ -92,7 +94,7 @@ namespace VpnClient.Utilitis
                 BitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(image));
 
-                using (FileStream filestream = System.IO.File.Open(filePath2, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read))
+                using (FileStream filestream = System.IO.File.Open(filePath2, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
                     encoder.Save(filestream);
                 return filePath2;
             }
@@ -130,7 +132,14 @@ namespace VpnClient.Utilitis
                 Log(GetCurrentDirectori() + "\\logVpnInfoo.txt", "Downloading 2 img Methoud Time:" + DateTime.Now.ToString());
                 using (WebClient client = new WebClient())
                 {
-                    client.DownloadFileAsync(new Uri(url), path1);
+                    try
+                    {
+                        client.DownloadFile(new Uri(url), path1);
+                    }
+                    catch (WebException ex)
+                    {
+                        Log(GetCurrentDirectori() + "\\logVpnInfoo.txt", "Eror: " + ex.Message);
+                    }
                 }
                 Log(GetCurrentDirectori() + "\\logVpnInfoo.txt", "Downloaded img Methoud Time:" + DateTime.Now.ToString());
                 return path1;
@@ -140,7 +149,14 @@ namespace VpnClient.Utilitis
                 Log(GetCurrentDirectori() + "\\logVpnInfoo.txt", "Downloading 2 img Methoud Time:" + DateTime.Now.ToString());
                 using (WebClient client = new WebClient())
                 {
-                    client.DownloadFileAsync(new Uri(url), path2);
+                    try
+                    {
+                        client.DownloadFile(new Uri(url), path2);
+                    }
+                    catch (WebException ex)
+                    {
+                        Log(GetCurrentDirectori() + "\\logVpnInfoo.txt", "Eror: " + ex.Message);
+                    }
                 }
                 Log(GetCurrentDirectori() + "\\logVpnInfoo.txt", "Downloaded img Methoud Time:" + DateTime.Now.ToString());
                 return path2;
@@ -308,7 +324,7 @@ namespace VpnClient.Utilitis
         public static void CheckStatusCode(HttpStatusCode statusCode)
         {
             if (statusCode == HttpStatusCode.BadGateway ||
-                statusCode == HttpStatusCode.BadGateway ||
+                statusCode == HttpStatusCode.ServiceUnavailable ||
                 statusCode == HttpStatusCode.GatewayTimeout ||
                 statusCode == HttpStatusCode.RequestTimeout ||
                 statusCode == 0)
@@ -409,8 +425,8 @@ namespace VpnClient.Utilitis
                 for (int i = 0; i < networkInterfaces.Length; i++)
                 {
                     var netI = networkInterfaces[i];
-                    if (netI.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 ||
-                      netI.NetworkInterfaceType == NetworkInterfaceType.Ethernet &&
+                    if ((netI.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 ||
+                      netI.NetworkInterfaceType == NetworkInterfaceType.Ethernet) &&
                       netI.OperationalStatus == OperationalStatus.Up)
                     {
                         foreach (var address in netI.GetIPProperties().UnicastAddresses.Where(x => netI.GetIPProperties().GatewayAddresses.Count > 0))
@@ -458,9 +474,9 @@ namespace VpnClient.Utilitis
             {
                 using (var client = new WebClient())
                 {
-                    client.DownloadFileAsync(file, path);
                     if (eventHandler != null)
                         client.DownloadFileCompleted += eventHandler;
+                    client.DownloadFileAsync(file, path);
                 }
             });
         }
@@ -472,12 +488,12 @@ namespace VpnClient.Utilitis
                 using (var client = new WebClient())
                 {
                     client.QueryString.Add("file", value);
-                    client.DownloadFileAsync(file, path);
                     if (eventHandler != null)
                     {
                         client.DownloadFileCompleted += eventHandler;
                         client.DownloadProgressChanged += progressChangedEventArgs;
                     }
+                    client.DownloadFileAsync(file, path);
 
                 }
             });
@@ -534,6 +550,30 @@ namespace VpnClient.Utilitis
             {
                 PublicClass.Log("logVpnInfoo.txt", ex.Message);
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// The saved password is kept encrypted for the current Windows user (DPAPI).
+        /// </summary>
+        public static string ProtectPassword(string password)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser));
+        }
+
+        /// <summary>
+        /// Reads a password saved by ProtectPassword; anything else, such as the empty default,
+        /// reads as "".
+        /// </summary>
+        public static string UnprotectPassword(string saved)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(saved), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return "";
             }
         }
 
@@ -603,6 +643,7 @@ namespace VpnClient.Utilitis
         public static IPAddress GetDefaultGetway()
         {
             var ectiveAdapter = GetLocalActiveNetworkAdaptor();
+            if (ectiveAdapter == null) return null;
             var gatewayCollection = ectiveAdapter.GetIPProperties().GatewayAddresses;
 
 
@@ -651,7 +692,7 @@ namespace VpnClient.Utilitis
 
                 var destinationIp = CurrectIp(hostIp);
                 var sb = new StringBuilder();
-                sb.Append("'/K route -p ADD ");
+                sb.Append("/C route -p ADD ");
                 sb.Append(destinationIp);
                 sb.Append(" Mask ");
                 sb.Append(" 255.255.0.0 ");
@@ -660,9 +701,10 @@ namespace VpnClient.Utilitis
                 RunCommandCmd(sb.ToString());
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log(GetCurrentDirectori() + "\\logVpnInfoo.txt", "Eror: " + ex.Message);
+                throw;
             }
 
 
@@ -675,7 +717,7 @@ namespace VpnClient.Utilitis
             if (!IPAddress.TryParse(hostIp, out parsedIp)) return;
 
             var sb = new StringBuilder();
-            sb.Append("'/K route delete ");
+            sb.Append("/C route delete ");
             sb.Append(hostIp);
 
             RunCommandCmd(sb.ToString());
@@ -722,6 +764,7 @@ namespace VpnClient.Utilitis
             process.StartInfo = startInfo;
 
             process.Start();
+            process.Dispose();
         }
     }
 }
