@@ -26,12 +26,17 @@ namespace VpnClient.Commands
 
         public async override void Execute(object parameter)
         {
-            // If any step throws, the later steps are skipped: the dialog stays open and the list
-            // is not refreshed.
+            // If any step throws, the later steps are skipped and the error is shown: the dialog
+            // stays open and the list is not refreshed.
             try
             {
                 var gateway = PublicClass.GetDefaultGetway();
                 var ipAddress = await PublicClass.GetIpHost(parameter.ToString());
+                // GetIpHost answers 0.0.0.0 when the host cannot be resolved.
+                if (ipAddress.Equals(System.Net.IPAddress.Any))
+                {
+                    throw new System.Net.Sockets.SocketException(11001);
+                }
                 // The route is added before the host is stored, so a failure here stores nothing.
                 PublicClass.AddRoute(ipAddress, gateway);
                 var exeptionIp =new ExeptionIp() { Host = parameter.ToString(), Ip = PublicClass.CurrectIp(ipAddress) };
@@ -41,9 +46,9 @@ namespace VpnClient.Commands
                 exeptionListUc.ListBoxExeptionIp.ItemsSource = exeptionIps;
                 exeptionListUc.TextBoxHost.Clear();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                System.Windows.MessageBox.Show(ex.Message, System.Windows.Application.Current.Resources["StrWarning"] as string);
             }    
             
         }

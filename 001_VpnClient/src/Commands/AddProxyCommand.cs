@@ -54,8 +54,10 @@ namespace VpnClient.Commands
                     // with SaveProxy.
                     winSplash.myProxy = proxy;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, Application.Current.Resources["StrWarning"] as string);
+                    return;
                 }
             }
             else//sua
@@ -77,12 +79,14 @@ namespace VpnClient.Commands
                     winProxy.ListBoxProxy.ItemsSource = proxies;
                     winSplash.myProxy = proxy;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, Application.Current.Resources["StrWarning"] as string);
+                    return;
                 }
             }
 
-            // Runs after both branches, whether or not the save succeeded.
+            // Runs only after a successful save; a failed one returns above and keeps the form open.
             winProxy.DialogHostDetail.IsOpen = false;
             ucDetialProxy.TextBoxAddress.Clear();
             ucDetialProxy.TextBoxPassword.Clear();

@@ -20,8 +20,7 @@ namespace VpnClient.CustomUserControls
         /// </summary>
         private TextBox TextBox;
         /// <summary>
-        /// Remains null until a provider is picked, and can still point at a button from an
-        /// earlier, cleared list.
+        /// Remains null until a provider is picked; it is reset whenever the list is rebuilt.
         /// </summary>
         private RadioButton RadioButtonSelected;
         //RadioButton status: 0=disable , 1=bestdns , 2=yourdns
@@ -109,6 +108,7 @@ namespace VpnClient.CustomUserControls
 
             // The list is rebuilt on every check, so clearing first avoids duplicate entries.
             GridDataList.Children.Clear();
+            RadioButtonSelected = null;
 
             Style style = TryFindResource("MaterialDesignRadioButton") as Style;
 
@@ -189,7 +189,7 @@ namespace VpnClient.CustomUserControls
         //save
         private void BtnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Any exception is swallowed: settings are not saved and the page stays open.
+            // Any exception is shown to the user: settings are not saved and the page stays open.
             try
             {
                 if (state == 0)
@@ -220,8 +220,9 @@ namespace VpnClient.CustomUserControls
                 // The handler ignores sender and args, so passing nulls is enough.
                 Btnback_Click(null, null);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Application.Current.Resources["StrWarning"] as string);
             }
         }
 

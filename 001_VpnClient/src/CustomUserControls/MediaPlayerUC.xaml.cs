@@ -55,6 +55,14 @@ namespace VpnClient.CustomUserControls
             BtnPlay.Visibility = Visibility.Hidden;
             tiempo.Tick += new EventHandler(tiempo_Tick);
             tiempo.Interval = new TimeSpan(0, 0, 1);
+            Loaded += (s, e) =>
+            {
+                if (mediacontrol != null && mediacontrol.Source != null)
+                {
+                    timer.Start();
+                }
+            };
+            Unloaded += (s, e) => timer.Stop();
         }
         private void tiempo_Tick(object sender, EventArgs e)
         {
@@ -72,7 +80,7 @@ namespace VpnClient.CustomUserControls
         private bool isDragging;
         public async void DownloadAndPlay()
         {
-            string theDownloadUrl = RemoveHttps(MediaSource);
+            string theDownloadUrl = MediaSource;
             string cacheFolder = Utilitis.PublicClass.GetCurrentDirectori() + "\\Cache\\";
             System.IO.Directory.CreateDirectory(cacheFolder);
             string fileName = cacheFolder + idNotifMore+Utilitis.PublicClass.GetNameUrl(MediaSource);

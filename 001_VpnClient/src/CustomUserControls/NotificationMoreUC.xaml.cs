@@ -89,6 +89,11 @@ namespace VpnClient.CustomUserControls
 
         private void WebView_CoreWebView2InitializationCompleted(object sender, Microsoft.Web.WebView2.Core.CoreWebView2InitializationCompletedEventArgs e)
         {
+            // A failed initialization leaves CoreWebView2 null, so there is nothing to navigate.
+            if (!e.IsSuccess)
+            {
+                return;
+            }
             webView.CoreWebView2.Navigate(new System.Uri(htmlPath).AbsoluteUri);
             webView.DefaultBackgroundColor = System.Drawing.Color.Transparent;
 

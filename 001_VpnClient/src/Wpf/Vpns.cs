@@ -255,6 +255,7 @@ namespace VpnClient.Wpf
 						}
 					}
 				}
+				rasPhoneBook.Dispose();
 			}
 		}
 
@@ -720,7 +721,7 @@ namespace VpnClient.Wpf
 			NetworkInterface[] onj = NetworkInterface.GetAllNetworkInterfaces();
 			var borderMenu = onj.FirstOrDefault(f => f.Name == "ZalsaTiaVpn");
 			if (borderMenu == null)
-				ChangeUiToConnected();
+				ChangeUiToUnConnected();
 		}
 
 		private static void Timer2_Tick(object sender, EventArgs e)

@@ -144,7 +144,6 @@ namespace VpnClient.CustomUserControls.RecoveryAccount
                 {
                     var data = await JsonToClass.GetConfirmationChangePassUserAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, username, password, user_id, sms, job, id_account, toke_aacount);
                     RequestRecovery request = data;
-                    // For this method a null response opens no dialog, unlike methods 1, 3 and 4.
                     if (request != null)
                     {
                         // Here "0" also counts as failure, and any unrecognized status falls
@@ -195,7 +194,7 @@ namespace VpnClient.CustomUserControls.RecoveryAccount
                                     {
                                         Application.Current.Resources["StrDescSetting"] = request.pr_message;
                                     }
-                                    Properties.Settings.Default.Password = password;
+                                    Properties.Settings.Default.Password = PublicClass.ProtectPassword(password);
                                     Properties.Settings.Default.Save();
                                 }
 
@@ -212,6 +211,10 @@ namespace VpnClient.CustomUserControls.RecoveryAccount
                         {
                             ShowCantAcces();
                         }
+                    }
+                    else
+                    {
+                        ShowCantAcces();
                     }
                 }
                 else if (methoudApi == 3)

@@ -69,9 +69,9 @@ namespace VpnClient.Wpf.CustomUserControls
 
         private void BtnAppShare_Click(object sender, RoutedEventArgs e)
         {
-            // The share, terms and chat handlers all read only AppShares[0].Array[0], so they
-            // expect at least one AppShares entry.
-            if (winSplash.AppShares != null)
+            // The share, terms and chat handlers all read only AppShares[0].Array[0], so each
+            // checks for at least one AppShares entry first.
+            if (winSplash.AppShares != null && winSplash.AppShares.Count > 0)
             {
                 if (winSplash.AppShares[0].Array != null)
                 {
@@ -153,7 +153,7 @@ namespace VpnClient.Wpf.CustomUserControls
 
             if (Properties.Settings.Default.En)
             {
-                if (winSplash.AppShares != null)
+                if (winSplash.AppShares != null && winSplash.AppShares.Count > 0)
                 {
                     if (winSplash.AppShares[0].Array != null)
                     {
@@ -174,7 +174,7 @@ namespace VpnClient.Wpf.CustomUserControls
             }
             else
             {
-                if (winSplash.AppShares != null)
+                if (winSplash.AppShares != null && winSplash.AppShares.Count > 0)
                 {
                     if (winSplash.AppShares[0].Array != null)
                     {
@@ -192,8 +192,11 @@ namespace VpnClient.Wpf.CustomUserControls
 
             }
 
-            Vpns.winIndexStatic.GridMenu.Children.Clear();
-            Vpns.winIndexStatic.GridMenu.Children.Add(termsUc);
+            if (termsUc != null)
+            {
+                Vpns.winIndexStatic.GridMenu.Children.Clear();
+                Vpns.winIndexStatic.GridMenu.Children.Add(termsUc);
+            }
         }
 
         private void BtnExit_Click(object sender, RoutedEventArgs e)
@@ -242,7 +245,7 @@ namespace VpnClient.Wpf.CustomUserControls
 
         /// <summary>
         /// Does nothing while the description dialog is open, so the chat cannot open behind it.
-        /// Unlike the share and terms handlers, AppShares itself is not checked for null here.
+        /// Like the share and terms handlers, it does nothing when the share data is missing.
         /// </summary>
         private void BtnExit_Click_1(object sender, RoutedEventArgs e) // StartChat
         {
@@ -256,9 +259,9 @@ namespace VpnClient.Wpf.CustomUserControls
             if (Properties.Settings.Default.IsOldWindow == 2)
             {
 
-                if (winSplash.AppShares.Count > 0)
+                if (winSplash.AppShares != null && winSplash.AppShares.Count > 0)
                 {
-                    if (winSplash.AppShares[0].Array.Count > 0)
+                    if (winSplash.AppShares[0].Array != null && winSplash.AppShares[0].Array.Count > 0)
                     {
                         if (winSplash.AppShares[0].Array[0].code_chat != null)
                         {
@@ -269,9 +272,9 @@ namespace VpnClient.Wpf.CustomUserControls
             }
             else
             {
-                if (winSplash.AppShares.Count > 0)
+                if (winSplash.AppShares != null && winSplash.AppShares.Count > 0)
                 {
-                    if (winSplash.AppShares[0].Array.Count > 0)
+                    if (winSplash.AppShares[0].Array != null && winSplash.AppShares[0].Array.Count > 0)
                     {
                         if (winSplash.AppShares[0].Array[0].code_chat != null)
                         {

@@ -108,9 +108,14 @@ namespace VpnClient.Wpf.CustomUserControls
 
             isProccesing = true;
 
-            await LoadNotificationId(sender);
-        
-            isProccesing = false;
+            try
+            {
+                await LoadNotificationId(sender);
+            }
+            finally
+            {
+                isProccesing = false;
+            }
 
 
         }
@@ -369,15 +374,14 @@ namespace VpnClient.Wpf.CustomUserControls
             }
 
             StringBuilder strMyDiv = new StringBuilder();
-            // The body is right-to-left for both languages, because this style never looks at
-            // Settings.Default.En.
+            // The body is left-to-right for English and right-to-left for Persian.
             strMyDiv.Append("<!DOCTYPE html> \r\n" +
                 "<html>\r\n" +
                 "<head>\r\n" +
                 "<meta charset = \"UTF-8\">\r\n" +
                 "<style type=\"text/css\">\r\n" +
                 "body{background-color:transparent;" + colorMode + "\r\n" +
-                "direction: rtl;\r\nfont-family:  B Nazanin,Tahoma, Geneva, Verdana, sans-serif;\r\n}");
+                "direction: " + (Settings.Default.En ? "ltr" : "rtl") + ";\r\nfont-family:  B Nazanin,Tahoma, Geneva, Verdana, sans-serif;\r\n}");
             strMyDiv.Append("\r\n</style>\r\n" +
                 "</head>\r\n" +
                 "<body>\r\n\r\n");

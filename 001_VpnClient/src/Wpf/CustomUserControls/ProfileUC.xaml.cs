@@ -33,7 +33,7 @@ namespace VpnClient.Wpf.CustomUserControls
             {
                 // This overwrites the shared winSplash.Users, and the fields are read only after
                 // this await completes.
-                winSplash.Users = await JsonToClass.GetLoginAsync(Settings.Default.UrlApi, Settings.Default.Username, Settings.Default.Password, winSplash.myProxy);
+                winSplash.Users = await JsonToClass.GetLoginAsync(Settings.Default.UrlApi, Settings.Default.Username, PublicClass.UnprotectPassword(Settings.Default.Password), winSplash.myProxy);
             });
         }
 
@@ -200,7 +200,7 @@ namespace VpnClient.Wpf.CustomUserControls
         private async Task<System.Collections.Generic.List<ViewModel.LogData>> GetLogs()
         {
             var username = Settings.Default.Username;
-            string password = Settings.Default.Password;
+            string password = PublicClass.UnprotectPassword(Settings.Default.Password);
             string urlApp = Settings.Default.UrlApi;
             var proxy = winSplash.myProxy;
             var request = await JsonToClass.GetLogsAsync(urlApp, proxy, username, password);

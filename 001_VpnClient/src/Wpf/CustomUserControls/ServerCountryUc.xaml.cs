@@ -84,7 +84,6 @@ namespace VpnClient.Wpf.CustomUserControls
                     Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(list[0].countery_icon.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
                     Settings.Default.PresharedKey = list[0].presharekey;
                     Settings.Default.ServerAddres = list[0].address;
-                    Settings.Default.Save();
 
                     Application.Current.Resources["StrPortShadowsocks"] = list[0].port_shadowsocks;
                     Application.Current.Resources["StrPasswordShadowsocks"] = list[0].password_shadowsocks;
@@ -97,6 +96,7 @@ namespace VpnClient.Wpf.CustomUserControls
                     Settings.Default.SSRPassword = list[0].password_shadowsocks;
                     Settings.Default.SSREncription = list[0].encryption_shadowsocks;
                     Settings.Default.SSROBFS = list[0].obfs_shadowsocks;
+                    Settings.Default.Save();
 
                     // Returns to the main view and stops all ping timers.
                     BtnBack_Click(null, null);
@@ -160,7 +160,7 @@ namespace VpnClient.Wpf.CustomUserControls
                 // server. The static flag is then cleared, so the next click selects.
                 if (IsClickOnPing)
                 {
-                    GetPing(obj.AddressServer, sender);
+                    GetPing(obj.AddressServer ?? obj.IpServerB, sender);
                     IsClickOnPing = false;
                 }
                 else
@@ -276,11 +276,12 @@ namespace VpnClient.Wpf.CustomUserControls
             // Each loaded row adds 40 to offset. When the row of the saved server is reached, the
             // list scrolls to offset - 35 and the count restarts at 0. Example: if the saved
             // server is the third row loaded, offset is 120 and the scroll ends at 85.
-            offset += 40;
             ServerRowUC Rowserver=null;
 
             Application.Current.Dispatcher.Invoke(() =>
             {
+                // Counted here, on the UI thread, so rows loading at once do not race on offset.
+                offset += 40;
                 Rowserver = (ServerRowUC)sender;
                 if (Settings.Default.En)
                 {
@@ -304,6 +305,9 @@ namespace VpnClient.Wpf.CustomUserControls
                     offset = 0;
                 }
 
+                // A row that is loaded again keeps the one timer it already has.
+                if (dispatcherTimers.Exists(t => t.Tag == Rowserver))
+                    return;
                 // Rows with no AddressServer are pinged through IpServerB instead. Both timers are
                 // set up the same way.
                 if (Rowserver.AddressServer != null)
@@ -315,7 +319,8 @@ namespace VpnClient.Wpf.CustomUserControls
                     // BtnBack_Click can stop it.
                     DispatcherTimer dispatcherTimer = new DispatcherTimer
                     {
-                        Interval = TimeSpan.FromSeconds(2)
+                        Interval = TimeSpan.FromSeconds(2),
+                        Tag = Rowserver
                     };
                     dispatcherTimer.Tick += (s, p) =>
                     {
@@ -328,7 +333,8 @@ namespace VpnClient.Wpf.CustomUserControls
                 {
                     DispatcherTimer dispatcherTimer = new DispatcherTimer()
                     {
-                        Interval = TimeSpan.FromSeconds(2)
+                        Interval = TimeSpan.FromSeconds(2),
+                        Tag = Rowserver
                     };
                     dispatcherTimer.Tick += (s, p) =>
                     {

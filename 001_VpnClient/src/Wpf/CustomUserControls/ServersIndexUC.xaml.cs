@@ -255,8 +255,8 @@ namespace VpnClient.Wpf.CustomUserControls
         }
         /// <summary>
         /// Builds the display order by scanning oldList repeatedly. The smart-config entry
-        /// (SmartConfig or GlobalConfig) is taken once, when first seen, and also moves counter on
-        /// by one. Otherwise counter is the rank being searched for, 0 to 11: WELVITRO+, Binance,
+        /// (SmartConfig or GlobalConfig) is taken once, when first seen, and leaves counter as it
+        /// is. Otherwise counter is the rank being searched for, 0 to 11: WELVITRO+, Binance,
         /// ShadowSocks, OpenVPN, IKE, IKEv2, OpenConnect, PPTP, L2TP, Kerio, SSTP, IPsec. Names with
         /// no rank here never reach newList. A protocol added to the menu needs a rank of its own. An
         /// empty oldList returns an empty list.
@@ -268,7 +268,7 @@ namespace VpnClient.Wpf.CustomUserControls
 
             List<ConfigUserControl> newList = new List<ConfigUserControl>();
             // Worked example for [SmartConfig, OPENVPN, L2TP, PPTP]. The first pass takes
-            // SmartConfig, and the passes for ranks 1 and 2 find nothing. OPENVPN matches rank 3
+            // SmartConfig, and the passes for ranks 0, 1 and 2 find nothing. OPENVPN matches rank 3
             // despite the case, and the passes for IKE to OpenConnect find nothing. PPTP and L2TP
             // follow, giving [SmartConfig, OPENVPN, PPTP, L2TP].
             for (int i = 0; i < oldList.Count; i++)
@@ -278,7 +278,6 @@ namespace VpnClient.Wpf.CustomUserControls
                 {
                     newList.Add(oldList[i]);
                     globalConfigIsAdded = true;
-                    counter++;
                 }
                 else if (counter == 0 && string.Equals(oldList[i].Name, "WELVITRO+".ToString(), System.StringComparison.CurrentCultureIgnoreCase))
                 {

@@ -42,6 +42,8 @@ namespace VpnClient.Wpf.CustomUserControls
             {
                 AsyncCompletedEventHandler isDoneDownload = delegate (object s, AsyncCompletedEventArgs e1)
                 {
+                    if (e1.Error != null || e1.Cancelled)
+                        return;
                     Dispatcher.Invoke(() =>
                     {
                         foreach (Window x in Application.Current.Windows)

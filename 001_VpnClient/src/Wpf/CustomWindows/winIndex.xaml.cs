@@ -309,6 +309,11 @@ namespace VpnClient.Wpf.CustomWindows
                 {
                     ChangeToWatingToConnect();
                     await StartSSR();
+                    if (vpnPower == 0)
+                    {
+                        await Task.Run(() => _controller.Stop());
+                        return;
+                    }
                     Vpns.isConnectService = 0;
                     Vpns.ChangeUiToConnected();
                     BtnTelgramProxy.Visibility = Visibility.Visible;
@@ -316,7 +321,7 @@ namespace VpnClient.Wpf.CustomWindows
                 else if (vpnPower == 1)
                 {
                     await Task.Run(async () => {
-                        _controller.Stop();
+                        _controller?.Stop();
                     });
                     GridAnim.IsEnabled = false;
                     Anim.IsEnabled = false;
@@ -517,7 +522,7 @@ namespace VpnClient.Wpf.CustomWindows
                 // Select Protocol
                 while (true)
                 {
-                    int randomNumber = rand.Next(0, configList.Count - 1);
+                    int randomNumber = rand.Next(0, configList.Count);
                     if (configList[randomNumber].Name != VpnClient.ViewModel.ConfigType.Config.SMART.ToString())
                     {
                         foreach (var groupitem in VpnClient.Wpf.CustomWindows.winSplash.Servers)
@@ -733,11 +738,14 @@ namespace VpnClient.Wpf.CustomWindows
                 _controller.Start();
 
                 string gfn = System.IO.File.ReadAllText(@"gui-config.json");
-                gfn = gfn.Replace(pass, "");
+                if (!string.IsNullOrEmpty(pass))
+                    gfn = gfn.Replace(pass, "");
                 gfn = gfn.Replace(serverAdress, "");
-                gfn = gfn.Replace(obfs, "");
+                if (!string.IsNullOrEmpty(obfs))
+                    gfn = gfn.Replace(obfs, "");
                 gfn = gfn.Replace(enc, "");
-                gfn = gfn.Replace(obfs, "");
+                if (!string.IsNullOrEmpty(obfs))
+                    gfn = gfn.Replace(obfs, "");
 
                 System.IO.File.WriteAllText(@"gui-config.json", gfn);
 

@@ -27,7 +27,7 @@ namespace VpnClient.Wpf.CustomWindows
     public partial class winSplash : Window
     {
         /// <summary>
-        /// Created only on the online path that received update data.
+        /// Created only on the online path.
         /// </summary>
         public static List<DispatcherTimer> DispatcherTimers;
         /// <summary>
@@ -269,7 +269,7 @@ namespace VpnClient.Wpf.CustomWindows
 
         }
         /// <summary>
-        /// Startup sequence, also started again by the Retry button and by a bad status code. It is
+        /// Startup sequence, also started again by the Retry button. It is
         /// async void and the constructor does not await it, so the constructor carries on as soon
         /// as the first await here yields. Leftover tunnel processes and the three phonebook
         /// connections are torn down first, so nothing from an earlier run is still up when the
@@ -352,20 +352,20 @@ namespace VpnClient.Wpf.CustomWindows
                 BinanceServers = await JsonToClass.GetBinanceServersAsync(Properties.Settings.Default.UrlApi, myProxy);
 
                 // If any fetch above raised BadStatusCodeCounter, the counter is cleared and the
-                // whole sequence starts over from the process kills. The data fetched in this pass
-                // is replaced by the next pass. The return stops this pass from going on to the
-                // version check and login.
+                // retry dialog opens; its Retry button starts the whole sequence over from the
+                // process kills. The return stops this pass from going on to the version check
+                // and login.
                 if (PublicClass.BadStatusCodeCounter > 0)
                 {
                     // Cleared before the restart.
                     PublicClass.BadStatusCodeCounter = 0;
-                    // Starts over.
-                    Initialize();
+                    // Retry dialog.
+                    DialogHostNoInternet.IsOpen = true;
                     return;
                 }
 
-                // When the update fetch returns null, none of the steps below runs, including
-                // login. The splash stays as it is.
+                // When the update fetch returns null, only the version check is skipped; the
+                // steps below still run, including login.
                 if (version != null)
                 {
                     // Both ids must parse as integers. A non-numeric value throws here. Comparison
@@ -394,67 +394,61 @@ namespace VpnClient.Wpf.CustomWindows
                         // Closes the splash.
                         CloseApp(this);
                     }
+                }
+                // Step text.
+                ChangeTextWating("Getting KillSwitch List", "در حال دریافت لیست کیل سوئیچ");
+                // Loaded on the online path before leaving the splash, whether or not a saved
+                // login follows.
+                KillSwitchListUC.killSwitchItems = KillSwitchListUC.ReadkillSwitchApps();
+
+                // The pattern is true only when the saved password is a non-null string. With
+                // no saved password, the login window opens.
+                if ((Properties.Settings.Default["Password"] as string) is string)
+                {
+                    SetNameApp();
+                    NotificationChanged();
                     // Step text.
-                    ChangeTextWating("Getting KillSwitch List", "در حال دریافت لیست کیل سوئیچ");
-                    // Loaded on the online path before leaving the splash, whether or not a saved
-                    // login follows.
-                    KillSwitchListUC.killSwitchItems = KillSwitchListUC.ReadkillSwitchApps();
+                    ChangeTextWating("authorising", "در حال اعتبار سنجی");
+                    // Saved password.
+                    var password = PublicClass.UnprotectPassword(Properties.Settings.Default["Password"] as String);
+                    // Saved username.
+                    var username = Properties.Settings.Default["Username"] as string;
+                    // Fetched before the login check and kept whatever the login result.
+                    Profiles = await JsonToClass.GetProfileAsync(Properties.Settings.Default.UrlApi, myProxy, username, password);
 
-                    // The pattern is true only when the saved password is a non-null string. With
-                    // no saved password, none of the steps below runs.
-                    if ((Properties.Settings.Default["Password"] as string) is string)
+                    // Null on failure.
+                    var result = await GetArrayUser(username, password);
+                    // Awaited after login so the splash always stays up at least 7.5 seconds
+                    // from construction, however fast the login was.
+                    await CheckTime();
+                    PublicClass.Log("logVpnWelvitro.txt", "Processing1 Login");
+                    // Null: login window.
+                    if (result != null)
                     {
-                        SetNameApp();
-                        NotificationChanged();
-                        // Step text.
-                        ChangeTextWating("authorising", "در حال اعتبار سنجی");
-                        // Saved password.
-                        var password = Properties.Settings.Default["Password"] as String;
-                        // Saved username.
-                        var username = Properties.Settings.Default["Username"] as string;
-                        // Fetched before the login check and kept whatever the login result.
-                        Profiles = await JsonToClass.GetProfileAsync(Properties.Settings.Default.UrlApi, myProxy, username, password);
-
-                        // Null on failure.
-                        var result = await GetArrayUser(username, password);
-                        // Awaited after login so the splash always stays up at least 7.5 seconds
-                        // from construction, however fast the login was.
-                        await CheckTime();
-                        PublicClass.Log("logVpnWelvitro.txt", "Processing1 Login");
-                        // Null: login window.
-                        if (result != null)
+                        PublicClass.Log("logVpnWelvitro.txt", "Processing2 Login");
+                        // Empty: login window.
+                        if (result.Count > 0)
                         {
-                            PublicClass.Log("logVpnWelvitro.txt", "Processing2 Login");
-                            // Empty: login window.
-                            if (result.Count > 0)
+                            // Kept for later windows.
+                            Users = result;
+                            var win = new winIndex();
+                            PublicClass.Log("logVpnWelvitro.txt", "Processing3 Login");
+                            // Shows the badge and starts the bell animation only when at least
+                            // one saved notification is still unseen.
+                            if (UnSeenNotifs.Count > 0)
                             {
-                                // Kept for later windows.
-                                Users = result;
-                                var win = new winIndex();
-                                PublicClass.Log("logVpnWelvitro.txt", "Processing3 Login");
-                                // Shows the badge and starts the bell animation only when at least
-                                // one saved notification is still unseen.
-                                if (UnSeenNotifs.Count > 0)
-                                {
-                                    // Badge shown.
-                                    win.BorderNotof.Visibility = Visibility.Visible;
-                                    win.TxtNotifCount.Text = UnSeenNotifs.Count.ToString();
-                                    PublicClass.Log("logVpnWelvitro.txt", "Processing5 Login");
-                                    // Bell animation.
-                                    PlayAnimNotificationIcon(win);
-                                }
-                                PublicClass.Log("logVpnWelvitro.txt", "Processing4 Login");
-                                // The next window is shown before the splash is closed, so there
-                                // is always an open window during the hand-off.
-                                win.Show();
-                                CloseApp(this);
+                                // Badge shown.
+                                win.BorderNotof.Visibility = Visibility.Visible;
+                                win.TxtNotifCount.Text = UnSeenNotifs.Count.ToString();
+                                PublicClass.Log("logVpnWelvitro.txt", "Processing5 Login");
+                                // Bell animation.
+                                PlayAnimNotificationIcon(win);
                             }
-                            else
-                            {
-                                // Login window.
-                                new winLogin().Show();
-                                CloseApp(this);
-                            }
+                            PublicClass.Log("logVpnWelvitro.txt", "Processing4 Login");
+                            // The next window is shown before the splash is closed, so there
+                            // is always an open window during the hand-off.
+                            win.Show();
+                            CloseApp(this);
                         }
                         else
                         {
@@ -463,10 +457,23 @@ namespace VpnClient.Wpf.CustomWindows
                             CloseApp(this);
                         }
                     }
-                    // The timer list is created only on the branch where the update fetch returned
-                    // data.
-                    DispatcherTimers = new List<DispatcherTimer>();
+                    else
+                    {
+                        // Login window.
+                        new winLogin().Show();
+                        CloseApp(this);
+                    }
                 }
+                else
+                {
+                    // No saved password: login window.
+                    SetNameApp();
+                    NotificationChanged();
+                    new winLogin().Show();
+                    CloseApp(this);
+                }
+                // The timer list is created only on the online path.
+                DispatcherTimers = new List<DispatcherTimer>();
             }
             else
             {
@@ -978,7 +985,7 @@ namespace VpnClient.Wpf.CustomWindows
                 // Initial splash text.
                 Application.Current.Resources["StrWaitingSplash"] = "لطفا صبرکنید";
                 Application.Current.Resources["StrProfile"] = "پروفایل";
-                Application.Current.Resources["StrEdtProfile"] = "ویرایش پروفایل";
+                Application.Current.Resources["StrEditProfile"] = "ویرایش پروفایل";
                 Application.Current.Resources["StrChat"] = "پشتیبانی آنلاین";
                 Application.Current.Resources["StrInstallerEadge"] = "نصب Edge webview2";
                 Application.Current.Resources["StrResultRecovery"] = "نتیجه ریکاوری";
@@ -997,7 +1004,7 @@ namespace VpnClient.Wpf.CustomWindows
                 Application.Current.Resources["StrFamily"] = "نام و نام خانوادگی";
                 Application.Current.Resources["StrOldWindowsDesc"] = "اگر از ویندوز قدیمی استفاده می کینم و بخش پشتیبانی آنلاین و اخبارها برای ما اجرا نمی شوند باید این گذینه را فعال کنیم.\r\nنکته:در ویندوز های جدید بجای فعال کردن این گزینه باید برنامه edge webview2 را از بخش تعمیر درایور نصب کنیم";
                 Application.Current.Resources["StrDriverFixDesc"] = "اگر پروتکلی مثل open vpn را زدیم و بعد از استارت سریعا قرمز شد و وصل نشد مشکل درایور دارد.\r\nباید از بخش تعمیر درایور،فایل نصبی مورد نظر را نصب کنیم.";
-                Application.Current.Resources["StrDnsDesc"] = "اگر پروتکلی مثل open vpn را زدیم و بعد از استارت سریعا قرمز شد و وصل نشد مشکل درایور دارد.\r\nباید از بخش تعمیر درایور،فایل نصبی مورد نظر را نصب کنیم.";
+                Application.Current.Resources["StrDnsDesc"] = "گاهی برای همه ما پیش می آید که vpn را روشن می کنیم اما سایتی مثل یوتیوب باز نمی شود.\r\nکافی است وارد این بخش شویم و از dns پیش فرض یا dns که از ISP خود گرفته ایم استفاده کنیم تا مشکل برطرف شود.";
                 Application.Current.Resources["StrByPassDesc"] = "ممکن است اپ توسط فیلترنیک فیلتر شود که این اتفاق تابحال طی این سال ها برای ما پیش نیامده است.\r\nبا وارد شدن به این بخش دو گزینه داریم\r\n⭕\uFE0Fتغییر دامنه:در صورت فیلتر شدن برنامه ادمین دامنه جایگزینی را اعلام می نماید با وارد کردن آن در این بخش فیلترینگ را به راحتی دور می زنیم تا زمان معرفی نسخه جدید بدون فیلتر می توانیم از تمامیه امکانات برنامه استفاده کنیم.\r\n⭕\uFE0Fفعال کردن پروکسی:مانند تلگرام می توانیم پروکسی ساکس۵ را تنظیم نماییم و برنامه را از حالت فیلترینگ دور بزنیم.";
                 Application.Current.Resources["StrExeptionDesc"] = "برای اینکه بتوانیم سایت های داخلی مانند بانک ها را اجرا کنیم مجبور هستیم که vpn خود را خاموش کنند.\r\nبا وارد شدن به این بخش و اضافه کردن سایت مورد نظر مثلا www.irancell.ir به لیست در زمان روشن بودن vpn هم بدون مشکل می توانیم وارد سایت مورد نظر شویم.";
                 Application.Current.Resources["StrKillSwitchDesc"] = "اگر از برنامه ها یا سایت هایی استفاده می کنیم که نباید ip اصلی ما را شناسایی کنند با فعال کردن کیل سوییچ در زمان قطع شدن اتصال vpn نت سیستم برای برنامه مورد نظر ما بسته می شود و ip اصلی توسط آن برنامه شناسایی نمی شود.\r\nکافی است وارد این بخش شویم،کیل سوییچ را روشن کنیم و مثلا گوگل کروم را به لیست اضافه نماییم.";
@@ -1479,7 +1486,7 @@ namespace VpnClient.Wpf.CustomWindows
 
         /// <summary>
         /// Closing the dialog first keeps it off screen while the sequence runs again; it reopens
-        /// only if the probe fails once more.
+        /// only if the probe fails or a fetch gets a bad status code once more.
         /// </summary>
         private void BtnRetry_Click(object sender, RoutedEventArgs e)
         {

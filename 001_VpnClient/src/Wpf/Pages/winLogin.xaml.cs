@@ -142,7 +142,7 @@ namespace VpnClient.Wpf.Pages
         private void StoreLoginInResources(string username, string password, List<ViewModel.ArrayUser> users)
         {
             Properties.Settings.Default["Username"] = users[0].userList[0].username;
-            Properties.Settings.Default["Password"] = users[0].userList[0].password;
+            Properties.Settings.Default["Password"] = Utilitis.PublicClass.ProtectPassword(users[0].userList[0].password);
             Properties.Settings.Default.Save();
         }
         public async Task<List<ViewModel.ArrayUser>> GetArrayUser(string username, string password)
