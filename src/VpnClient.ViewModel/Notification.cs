@@ -26,7 +26,7 @@ namespace VpnClient.ViewModel
                 // "".
                 try
                 {
-                    var count = SomeClass.GetArrayFromString(this.view_notification, '|').Count;
+                    var count = StringSplitter.GetArrayFromString(this.view_notification, '|').Count;
                     return count.ToString();
                 }
                 catch (System.Exception)
@@ -70,7 +70,7 @@ namespace VpnClient.ViewModel
         {
             get
             {
-                return SomeClass.GetArrayUriFromString(this.image_slider, '|');
+                return StringSplitter.GetArrayUriFromString(this.image_slider, '|');
             }
 
         }
@@ -79,7 +79,7 @@ namespace VpnClient.ViewModel
         {
             get
             {
-                return SomeClass.GetArrayUriFromString(this.video_slider, '|');
+                return StringSplitter.GetArrayUriFromString(this.video_slider, '|');
             }
 
         }
@@ -91,7 +91,7 @@ namespace VpnClient.ViewModel
     /// <summary>
     /// Splits pipe-joined service fields into lists.
     /// </summary>
-    public static class SomeClass
+    public static class StringSplitter
     {
         /// <summary>
         /// Returns null, not an empty list, for null or empty input; empty pieces stay in, so
@@ -149,7 +149,7 @@ namespace VpnClient.ViewModel
             get
             {
                 // The null check here gives "" for null or empty input without an exception.
-                return SomeClass.GetArrayFromString(this.view_notification, '|')?.Count.ToString() ?? "";
+                return StringSplitter.GetArrayFromString(this.view_notification, '|')?.Count.ToString() ?? "";
             }
             set
             {
@@ -180,7 +180,7 @@ namespace VpnClient.ViewModel
         {
             get
             {
-                return SomeClass.GetArrayUriFromString(this.image_slider, '|');
+                return StringSplitter.GetArrayUriFromString(this.image_slider, '|');
             }
 
         }
@@ -189,7 +189,7 @@ namespace VpnClient.ViewModel
         {
             get
             {
-                return SomeClass.GetArrayUriFromString(this.video_slider, '|');
+                return StringSplitter.GetArrayUriFromString(this.video_slider, '|');
             }
 
         }
