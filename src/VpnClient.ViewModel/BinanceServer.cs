@@ -20,8 +20,7 @@ namespace VpnClient.ViewModel
         public Uri Photoserver { 
             get {
                 // A null photoserver yields the bare folder address.
-                Uri myUri = new Uri("http://vpn-panel.example/upload/" + photoserver);
-                return myUri;
+                return new Uri("http://vpn-panel.example/upload/" + photoserver);
             }
             set {
             }
