@@ -76,11 +76,11 @@ namespace VpnClient.Utilitis
                 {
                     // Flattens a group's server lists into one sequence so the first server can be
                     // checked. A group is kept only when that first server is not null.
-                    var servr = group.SelectMany(x => x);
-                    if (servr != null)
+                    var groupServers = group.SelectMany(x => x);
+                    if (groupServers != null)
                     {
-                        var g = servr.First();
-                        if (g != null)
+                        var firstServer = groupServers.First();
+                        if (firstServer != null)
                         {
                             serversItems.Add(group);
                         }
