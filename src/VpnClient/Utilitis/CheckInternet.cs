@@ -52,10 +52,10 @@ namespace VpnClient.Utilitis
                     return CheckInternetWithRestClient("https://www.google.com/", myProxy);
 
                 }
-                catch (Exception c)
+                catch (Exception ex)
                 {
 
-                    PublicClass.Log("c:/3.txt", c.Message);
+                    PublicClass.Log("c:/3.txt", ex.Message);
                     return CheckInternetWithRestClient("https://www.google.com/", myProxy);
                 }
 
@@ -73,9 +73,9 @@ namespace VpnClient.Utilitis
 
             try
             {
-                PingReply r = await myPing.SendPingAsync(url, 3000, new byte[32], new PingOptions(64, true));
+                PingReply reply = await myPing.SendPingAsync(url, 3000, new byte[32], new PingOptions(64, true));
 
-                if (r.Status == IPStatus.Success)
+                if (reply.Status == IPStatus.Success)
                 {
                     return true;
                 }
