@@ -209,13 +209,13 @@ namespace VpnClient.Utilitis
         {
             try
             {
-                long upDownBytes = 0;
+                long receivedBytes = 0;
 
-                long downBytes = 0;
-                upDownBytes = upDownBytes + networkInterface.GetIPv4Statistics().BytesReceived;
-                downBytes = downBytes + networkInterface.GetIPv4Statistics().BytesSent;
+                long sentBytes = 0;
+                receivedBytes = receivedBytes + networkInterface.GetIPv4Statistics().BytesReceived;
+                sentBytes = sentBytes + networkInterface.GetIPv4Statistics().BytesSent;
 
-                return new long[] { upDownBytes, downBytes };
+                return new long[] { receivedBytes, sentBytes };
             }
             catch (Exception)
             {
@@ -228,17 +228,17 @@ namespace VpnClient.Utilitis
         {
             try
             {
-                long upDownBytes = 0;
+                long receivedBytes = 0;
 
-                long downBytes = 0;
+                long sentBytes = 0;
                 foreach (var networkInterface in networkInterfaces)
                 {
-                    upDownBytes = upDownBytes + networkInterface.GetIPv4Statistics().BytesReceived;
-                    downBytes = downBytes + networkInterface.GetIPv4Statistics().BytesSent;
+                    receivedBytes = receivedBytes + networkInterface.GetIPv4Statistics().BytesReceived;
+                    sentBytes = sentBytes + networkInterface.GetIPv4Statistics().BytesSent;
 
                 }
 
-                return new long[] { upDownBytes, downBytes };
+                return new long[] { receivedBytes, sentBytes };
             }
             catch (Exception)
             {
@@ -249,30 +249,30 @@ namespace VpnClient.Utilitis
 
         public static long[] Statistics(long oldNumber1, long oldNumber2, System.Net.NetworkInformation.NetworkInterface[] networkInterfaces)
         {
-            long upDownBytes = 0;
+            long receivedBytes = 0;
 
-            long downBytes = 0;
+            long sentBytes = 0;
             foreach (var networkInterface in networkInterfaces)
             {
-                upDownBytes = upDownBytes + networkInterface.GetIPv4Statistics().BytesReceived;
-                downBytes = downBytes + networkInterface.GetIPv4Statistics().BytesSent;
+                receivedBytes = receivedBytes + networkInterface.GetIPv4Statistics().BytesReceived;
+                sentBytes = sentBytes + networkInterface.GetIPv4Statistics().BytesSent;
 
             }
 
-            return new long[] { upDownBytes - oldNumber1, downBytes - oldNumber2 };
+            return new long[] { receivedBytes - oldNumber1, sentBytes - oldNumber2 };
         }
 
         public static long[] Statistics(long oldNumber1, long oldNumber2, System.Net.NetworkInformation.NetworkInterface networkInterface)
         {
-            long upDownBytes = 0;
+            long receivedBytes = 0;
 
-            long downBytes = 0;
-            upDownBytes = upDownBytes + networkInterface.GetIPv4Statistics().BytesReceived;
-            downBytes = downBytes + networkInterface.GetIPv4Statistics().BytesSent;
+            long sentBytes = 0;
+            receivedBytes = receivedBytes + networkInterface.GetIPv4Statistics().BytesReceived;
+            sentBytes = sentBytes + networkInterface.GetIPv4Statistics().BytesSent;
 
 
 
-            return new long[] { upDownBytes - oldNumber1, downBytes - oldNumber2 };
+            return new long[] { receivedBytes - oldNumber1, sentBytes - oldNumber2 };
         }
 
         public static string GetCurrentDirectori()
@@ -433,7 +433,7 @@ namespace VpnClient.Utilitis
                         {
                             if (address.Address.AddressFamily == AddressFamily.InterNetwork)
                             {
-                                if (address.AddressPreferredLifetime != 4294967295U)
+                                if (address.AddressPreferredLifetime != uint.MaxValue)
                                 {
                                     return netI;
                                 }
@@ -456,12 +456,12 @@ namespace VpnClient.Utilitis
             {
                 return "None";
             }
-            string[] array = path.Split(new string[] { "\\", "/" }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < array.Length; i++)
+            string[] parts = path.Split(new string[] { "\\", "/" }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < parts.Length; i++)
             {
-                if (i == array.Length - 1)
+                if (i == parts.Length - 1)
                 {
-                    return array[i];
+                    return parts[i];
                 }
             }
             return "None";
