@@ -34,7 +34,7 @@ namespace VpnClient.Wpf
             return Task.Run(() =>
             {
           
-                RasVpnStrategy nothing = GetStrategy(StrrasVpnStrategy);
+                RasVpnStrategy strategy = GetStrategy(StrrasVpnStrategy);
 
 
                 if (System.IO.File.Exists(@"C:\ProgramData\Microsoft\Network\Connections\Pbk\rasphone.pbk"))
@@ -47,7 +47,7 @@ namespace VpnClient.Wpf
                     string userVpnPass = serverPreSharedKey;
                     RasPhoneBook rasPhoneBook = new RasPhoneBook();
                     rasPhoneBook.Open();
-                    RasEntry vpnEntry = RasEntry.CreateVpnEntry(vpnName, vpnServer, nothing, RasDevice.Create(vpnName, RasDeviceType.Vpn), true);
+                    RasEntry vpnEntry = RasEntry.CreateVpnEntry(vpnName, vpnServer, strategy, RasDevice.Create(vpnName, RasDeviceType.Vpn), true);
                          
                     vpnEntry.Options.UsePreSharedKey = true;
                     vpnEntry.Options.UseLogOnCredentials = true;
@@ -68,7 +68,7 @@ namespace VpnClient.Wpf
                     string userVpnPass = serverPreSharedKey;
                     RasPhoneBook rasPhoneBook = new RasPhoneBook();
                     rasPhoneBook.Open();
-                    RasEntry vpnEntry = RasEntry.CreateVpnEntry(vpnName, vpnServer, nothing, RasDevice.Create(vpnName, RasDeviceType.Vpn), true);
+                    RasEntry vpnEntry = RasEntry.CreateVpnEntry(vpnName, vpnServer, strategy, RasDevice.Create(vpnName, RasDeviceType.Vpn), true);
                     vpnEntry.Options.ReconnectIfDropped = true;
                     vpnEntry.Options.UsePreSharedKey = true;
                     vpnEntry.Options.UseLogOnCredentials = true;
@@ -87,25 +87,25 @@ namespace VpnClient.Wpf
 
         private static RasVpnStrategy GetStrategy(string StrvpnStrategy)
         {
-            RasVpnStrategy nothing = RasVpnStrategy.Default;
+            RasVpnStrategy strategy = RasVpnStrategy.Default;
             if (StrvpnStrategy == ConfigType.Config.VpnOnly.ToString())
             {
-                nothing = RasVpnStrategy.L2tpOnly;
+                strategy = RasVpnStrategy.L2tpOnly;
             }
             else if (StrvpnStrategy == ConfigType.Config.L2tpOnly.ToString())
             {
-                nothing = RasVpnStrategy.L2tpOnly;
+                strategy = RasVpnStrategy.L2tpOnly;
             }
             else if (StrvpnStrategy == ConfigType.Config.Ikev2Only.ToString())
             {
-                nothing = RasVpnStrategy.IkeV2Only;
+                strategy = RasVpnStrategy.IkeV2Only;
             }
             else if (StrvpnStrategy == ConfigType.Config.SstpOnly.ToString())
             {
-                nothing = RasVpnStrategy.SstpOnly;
+                strategy = RasVpnStrategy.SstpOnly;
             }
 
-            return nothing;
+            return strategy;
         }
     }
 }
