@@ -22,30 +22,30 @@ namespace VpnClient.Utilities
             {
                 using (FileStream file = new FileStream(proxyListPath, FileMode.Open, FileAccess.Read))
                 {
-                    var ListProx = new BinaryFormatter();
+                    var formatter = new BinaryFormatter();
                     // The binder limits which types the file may name; any other type throws
                     // SerializationException, which the catch below turns into an empty list.
-                    ListProx.Binder = new ProxySerializationBinder();
-                    List<MyProxy> alluploader = null;
+                    formatter.Binder = new ProxySerializationBinder();
+                    List<MyProxy> proxies = null;
                     try
                     {
                         // If the file holds some other allowed type, "as" yields null and null is
                         // returned, not an empty list.
-                        alluploader = ListProx.Deserialize(file) as List<MyProxy>;
+                        proxies = formatter.Deserialize(file) as List<MyProxy>;
                     }
                     catch (Exception ex)
                     {
-                        alluploader = new List<MyProxy>();
+                        proxies = new List<MyProxy>();
                     }
-                    return alluploader;
+                    return proxies;
                 }
             }
             else
             {
                 // A missing file is replaced by an empty one, so later reads find a file.
-                var alluploader = new List<MyProxy>();
-                Save(alluploader);
-                return alluploader;
+                var proxies = new List<MyProxy>();
+                Save(proxies);
+                return proxies;
             }
         }
 
@@ -57,27 +57,27 @@ namespace VpnClient.Utilities
 
                 using (FileStream file = new FileStream(proxyPath, FileMode.Open, FileAccess.Read))
                 {
-                    var ListProx = new BinaryFormatter();
-                    ListProx.Binder = new ProxySerializationBinder();
-                    MyProxy alluploader = null;
+                    var formatter = new BinaryFormatter();
+                    formatter.Binder = new ProxySerializationBinder();
+                    MyProxy proxy = null;
                     try
                     {
-                        alluploader = ListProx.Deserialize(file) as MyProxy;
+                        proxy = formatter.Deserialize(file) as MyProxy;
                     }
                     catch (Exception ex)
                     {
-                        alluploader = new MyProxy();
+                        proxy = new MyProxy();
                     }
-                    return alluploader;
+                    return proxy;
                 }
             }
             else
             {
                 // Save ignores null, so no file is created here and callers get null rather than
                 // an empty proxy.
-                MyProxy alluploader = null;
-                Save(alluploader);
-                return alluploader;
+                MyProxy proxy = null;
+                Save(proxy);
+                return proxy;
             }
         }
 
