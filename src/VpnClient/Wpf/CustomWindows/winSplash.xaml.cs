@@ -38,7 +38,7 @@ namespace VpnClient.Wpf.CustomWindows
         /// The start in seconds on the UTC clock, so that neither midnight nor a daylight-saving
         /// change holds the splash. CheckTime waits until the clock passes it by 7.5.
         /// </summary>
-        public double myDateTime;
+        public double startSeconds;
 
         /// <summary>
         /// Static so the windows opened after the splash can read what it fetched. Servers are
@@ -120,7 +120,7 @@ namespace VpnClient.Wpf.CustomWindows
         }
         /// <summary>
         /// Order matters here. The settings check comes before any settings read. Theme and size
-        /// are applied before the window first renders. myDateTime marks the start of the minimum
+        /// are applied before the window first renders. startSeconds marks the start of the minimum
         /// splash time. The proxy is read before Initialize, which passes it to every request.
         /// </summary>
         public winSplash()
@@ -154,7 +154,7 @@ namespace VpnClient.Wpf.CustomWindows
             PublicClass.Log("logVpnWelvitro.txt", " DrWelvitro Is statred 2");
             // Taken after theme and preferences are set, so the minimum splash time counts from
             // here rather than from process start.
-            myDateTime = (DateTime.UtcNow - DateTime.MinValue).TotalSeconds;
+            startSeconds = (DateTime.UtcNow - DateTime.MinValue).TotalSeconds;
             // Progress log.
             PublicClass.Log("logVpnWelvitro.txt", " DrWelvitro Is statred 3");
 
@@ -489,14 +489,14 @@ namespace VpnClient.Wpf.CustomWindows
         }
 
         /// <summary>
-        /// obj must be a Window: the as-cast turns anything else into null. AllAppClose is cleared
+        /// window must be a Window: the as-cast turns anything else into null. AllAppClose is cleared
         /// before Close, so it is already false while the window's Closing handlers run.
         /// </summary>
-        public static void CloseApp(object obj)
+        public static void CloseApp(object window)
         {
             // Cleared first.
             AllAppClose = false;
-            (obj as Window).Close();
+            (window as Window).Close();
         }
         /// <summary>
         /// Applies saved window geometry. A height or width of 0 means not saved and keeps the XAML
@@ -584,7 +584,7 @@ namespace VpnClient.Wpf.CustomWindows
         }
 
         /// <summary>
-        /// Keeps the splash open until at least 7.5 seconds have passed since myDateTime was taken
+        /// Keeps the splash open until at least 7.5 seconds have passed since startSeconds was taken
         /// in the constructor. It polls once a second, so it can return up to about a second late.
         /// Example: start at 100.0 s and login done at 103.2 s; the checks at 103.2, 104.2 … 107.2
         /// fail, and the one at 108.2 (&gt; 107.5) returns. If login already took longer than 7.5
@@ -595,7 +595,7 @@ namespace VpnClient.Wpf.CustomWindows
             while (true)
             {
                 // Returns once more than 7.5 s have passed.
-                if ((DateTime.UtcNow - DateTime.MinValue).TotalSeconds > myDateTime + 7.5)
+                if ((DateTime.UtcNow - DateTime.MinValue).TotalSeconds > startSeconds + 7.5)
                     return;
                 // Waits one second between checks.
                 await Task.Delay(1000);
