@@ -1352,7 +1352,7 @@ namespace VpnClient.Wpf.CustomWindows
         /// </summary>
         public static List<NotificationSeen> GetNotSeenNotif(List<NotificationSeen> notificationsFromFile)
         {
-            var notSeen = new List<NotificationSeen>(notificationsFromFile);
+            var merged = new List<NotificationSeen>(notificationsFromFile);
             foreach (var notif in Notifs[0].Notifications)
             {
                 // Compared by id.
@@ -1375,7 +1375,7 @@ namespace VpnClient.Wpf.CustomWindows
                         per_important = notif.per_important, seen = false, updated_at = notif.updated_at
                     });
                     // The new id is appended with seen = false so it is known on the next start.
-                    notSeen.Add(new NotificationSeen
+                    merged.Add(new NotificationSeen
                     {
                         Image_notification = notif.Image_notification, show_popup = notif.show_popup,
                         create_at = notif.create_at,
@@ -1411,7 +1411,7 @@ namespace VpnClient.Wpf.CustomWindows
                 }
             }
             // The returned list becomes the new content of the notification file.
-            return notSeen;
+            return merged;
         }
 
         /// <summary>
@@ -1455,14 +1455,14 @@ namespace VpnClient.Wpf.CustomWindows
             // Same file as NotificationChanged.
             string NotificationFile = PublicClass.GetCurrentDirectori() + "\\NotificationChanged.data";
             // The file must exist; ReadAllBytes throws otherwise.
-            var notSeenFiles = PublicClass.ConvertByteArrayToList(File.ReadAllBytes(NotificationFile));
+            var notificationsFromFile = PublicClass.ConvertByteArrayToList(File.ReadAllBytes(NotificationFile));
             // Only entries whose seen flag is false are counted.
-            var countUnSeen = notSeenFiles.Where(n => n.seen == false).ToList();
-            if (countUnSeen == null)
+            var unSeen = notificationsFromFile.Where(n => n.seen == false).ToList();
+            if (unSeen == null)
             {
                 return 0;
             }
-            return countUnSeen.Count;
+            return unSeen.Count;
         }
         #endregion
 
