@@ -36,8 +36,8 @@ namespace VpnClient.Wpf
 		private static DispatcherTimer timerDisConnect;
 		private static NetworkInterface networkInterfaceActive;
 		private static NetworkInterface[] allInterfaces;
-		private static DateTime dateTimeNow;
-		private static long[] arrayOld;
+		private static DateTime connectedTime;
+		private static long[] baselineBytes;
 		private static RasDialer dialer;
 		private static RasHandle handle;
 
@@ -203,24 +203,24 @@ namespace VpnClient.Wpf
 					{
 						dialer.DialAsyncCancel();
 					}
-					var rasConnection = RasConnection.GetActiveConnections();
-					if (rasConnection != null)
+					var rasConnections = RasConnection.GetActiveConnections();
+					if (rasConnections != null)
 					{
-						foreach (var newRasConnection in rasConnection)
+						foreach (var rasConnection in rasConnections)
 						{
-							newRasConnection.HangUp();
+							rasConnection.HangUp();
 						}
 					}
 				}
 				else if
 			(File.Exists(pathConnection) && dialer == null)
 				{
-					var rasConnection = RasConnection.GetActiveConnections();
-					if (rasConnection != null)
+					var rasConnections = RasConnection.GetActiveConnections();
+					if (rasConnections != null)
 					{
-						foreach (var newRasConnection in rasConnection)
+						foreach (var rasConnection in rasConnections)
 						{
-							newRasConnection.HangUp();
+							rasConnection.HangUp();
 						}
 					}
 				}
@@ -421,20 +421,20 @@ namespace VpnClient.Wpf
 		/// </summary>
 		private static bool CheckLogsForAutentcatin(bool isOpenVpn)
 		{
-			bool foundDriverMissing = false;
+			bool foundAuthFailed = false;
 			if (isOpenVpn)
 			{
 				string logPath = @"C:\OpenVpnLogs\OpenVPNNewlog.txt";
 				string logs = Vpns.GetLogs(logPath);
 				if (logs.Contains("AUTH_FAILED"))
 				{
-					foundDriverMissing = true;
+					foundAuthFailed = true;
 				}
 			}
 			else
 			{				
 			}
-			return foundDriverMissing;
+			return foundAuthFailed;
 		}
 
 		/// <summary>
@@ -574,22 +574,22 @@ namespace VpnClient.Wpf
 				Application.Current.Resources["MarginAnim1"] = new Thickness(0, 45, 0, 0);
 				Application.Current.Resources["MarginAnim2"] = new Thickness(0, -55, 0, 0);
 
-				// Baseline counters taken at connect time. Timer_Tick reports traffic relative to
+				// Baseline counters taken at connect time. TrafficTimer_Tick reports traffic relative to
 				// them, so usage counts from this moment.
-				arrayOld = PublicClass.Statistics(networkInterfaceActive);
+				baselineBytes = PublicClass.Statistics(networkInterfaceActive);
 				// These two timers are not registered in winSplash.DispatcherTimers; they stop
 				// themselves once StrThreadMustBeClose is not "n". It must already be "n" here, or
 				// both stop on their first tick.
-				DispatcherTimer timer = new DispatcherTimer();
-				timer.Interval = TimeSpan.FromSeconds(3);
-				timer.Tick += Timer_Tick;
-				timer.Start();
+				DispatcherTimer trafficTimer = new DispatcherTimer();
+				trafficTimer.Interval = TimeSpan.FromSeconds(3);
+				trafficTimer.Tick += TrafficTimer_Tick;
+				trafficTimer.Start();
 
-				dateTimeNow = DateTime.Now;
-				DispatcherTimer timer2 = new DispatcherTimer();
-				timer2.Interval = TimeSpan.FromMilliseconds(800);
-				timer2.Tick += Timer2_Tick;
-				timer2.Start();
+				connectedTime = DateTime.Now;
+				DispatcherTimer clockTimer = new DispatcherTimer();
+				clockTimer.Interval = TimeSpan.FromMilliseconds(800);
+				clockTimer.Tick += ClockTimer_Tick;
+				clockTimer.Start();
 			}), DispatcherPriority.ContextIdle);
 
 			// On connect the listed programs are allowed; disconnecting and waiting block them
@@ -718,20 +718,20 @@ namespace VpnClient.Wpf
 
 		private static void AvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
 		{
-			NetworkInterface[] onj = NetworkInterface.GetAllNetworkInterfaces();
-			var borderMenu = onj.FirstOrDefault(f => f.Name == "ZalsaTiaVpn");
-			if (borderMenu == null)
+			NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
+			var vpnInterface = interfaces.FirstOrDefault(f => f.Name == "ZalsaTiaVpn");
+			if (vpnInterface == null)
 				ChangeUiToUnConnected();
 		}
 
-		private static void Timer2_Tick(object sender, EventArgs e)
+		private static void ClockTimer_Tick(object sender, EventArgs e)
 		{
 			string stopSign = Application.Current.Resources["StrThreadMustBeClose"] as string;
 			if (stopSign == "n")
 			{
 				// Elapsed time since connect. 1 h 2 min 5 s shows as "01:02.05", and whole days
 				// are not shown.
-				TimeSpan timeSpan = DateTime.Now - dateTimeNow;
+				TimeSpan timeSpan = DateTime.Now - connectedTime;
 				Application.Current.Resources["StrAnimation"] = string.Format("{0:hh\\:mm\\.ss}", timeSpan);
 			}
 			else
@@ -741,7 +741,7 @@ namespace VpnClient.Wpf
 			}
 		}
 
-		private static void Timer_Tick(object sender, EventArgs e)
+		private static void TrafficTimer_Tick(object sender, EventArgs e)
 		{
 			string stopSign = Application.Current.Resources["StrThreadMustBeClose"] as string;
 			if (stopSign == "n")
@@ -751,7 +751,7 @@ namespace VpnClient.Wpf
 				{
 					// result[0] is download and result[1] is upload since the baseline. A failed
 					// read is ignored and the last values stay on screen.
-					long[] result = PublicClass.Statistics(arrayOld[0], arrayOld[1], networkInterfaceActive);
+					long[] result = PublicClass.Statistics(baselineBytes[0], baselineBytes[1], networkInterfaceActive);
 					ConnectedUC.DownladBytes = result[0];
 					ConnectedUC.UploadBytes = result[1];
 
