@@ -594,12 +594,12 @@ namespace VpnClient.Wpf.CustomWindows
 
         private void SelectRandomServer()
         {
-            string scounatry = Application.Current.Resources["StrServerProtocol"] as string;
-            if ((scounatry == VpnClient.ViewModel.ConfigType.Config.L2TP.ToString() || scounatry == VpnClient.ViewModel.ConfigType.Config.PPTP.ToString()))
+            string protocol = Application.Current.Resources["StrServerProtocol"] as string;
+            if ((protocol == VpnClient.ViewModel.ConfigType.Config.L2TP.ToString() || protocol == VpnClient.ViewModel.ConfigType.Config.PPTP.ToString()))
             {
-                scounatry = VpnClient.ViewModel.ConfigType.Config.VPN.ToString();
+                protocol = VpnClient.ViewModel.ConfigType.Config.VPN.ToString();
             }
-            if (scounatry == "Binance")
+            if (protocol == "Binance")
             {
                 Random randServer = new Random();
                 ViewModel.BinanceServer server = VpnClient.Wpf.CustomWindows.winSplash.BinanceServers[randServer.Next(0, VpnClient.Wpf.CustomWindows.winSplash.BinanceServers.Count)];
@@ -648,7 +648,7 @@ namespace VpnClient.Wpf.CustomWindows
             {
                 foreach (var groupitem in VpnClient.Wpf.CustomWindows.winSplash.Servers)
                 {
-                    if (string.Equals(groupitem.Key, scounatry, StringComparison.CurrentCultureIgnoreCase))
+                    if (string.Equals(groupitem.Key, protocol, StringComparison.CurrentCultureIgnoreCase))
                     {
 
                         List<VpnClient.ViewModel.Server> servers = groupitem.SelectMany(a => a).ToList();
@@ -737,17 +737,17 @@ namespace VpnClient.Wpf.CustomWindows
                 // Init
                 _controller.Start();
 
-                string gfn = System.IO.File.ReadAllText(@"gui-config.json");
+                string guiConfig = System.IO.File.ReadAllText(@"gui-config.json");
                 if (!string.IsNullOrEmpty(pass))
-                    gfn = gfn.Replace(pass, "");
-                gfn = gfn.Replace(serverAdress, "");
+                    guiConfig = guiConfig.Replace(pass, "");
+                guiConfig = guiConfig.Replace(serverAdress, "");
                 if (!string.IsNullOrEmpty(obfs))
-                    gfn = gfn.Replace(obfs, "");
-                gfn = gfn.Replace(enc, "");
+                    guiConfig = guiConfig.Replace(obfs, "");
+                guiConfig = guiConfig.Replace(enc, "");
                 if (!string.IsNullOrEmpty(obfs))
-                    gfn = gfn.Replace(obfs, "");
+                    guiConfig = guiConfig.Replace(obfs, "");
 
-                System.IO.File.WriteAllText(@"gui-config.json", gfn);
+                System.IO.File.WriteAllText(@"gui-config.json", guiConfig);
 
 
 
@@ -1078,18 +1078,18 @@ namespace VpnClient.Wpf.CustomWindows
             {
                 if (VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0].show_popup == "1")
                 {
-                    var ky = VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0];
+                    var popUpNotif = VpnClient.Wpf.CustomWindows.winSplash.UnSeenPopUpNotifs[0];
                     if (VpnClient.Properties.Settings.Default.En)
                     {
-                        TxtNotifDesEn.Text = ky.eng_description;
-                        TxtNotifTitleEn.Text = ky.eng_title;
+                        TxtNotifDesEn.Text = popUpNotif.eng_description;
+                        TxtNotifTitleEn.Text = popUpNotif.eng_title;
                     }
                     else
                     {
-                        TxtNotifDesFa.Text = ky.per_description;
-                        TxtNotifTitleFa.Text = ky.per_title;
+                        TxtNotifDesFa.Text = popUpNotif.per_description;
+                        TxtNotifTitleFa.Text = popUpNotif.per_title;
                     }
-                    ImgNoificationDialogHost = new Uri(ky.image_notification);
+                    ImgNoificationDialogHost = new Uri(popUpNotif.image_notification);
                     DialoHostNotif.IsOpen = true;
                 }
             }
