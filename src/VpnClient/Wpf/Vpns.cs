@@ -637,7 +637,7 @@ namespace VpnClient.Wpf
 			Application.Current.Resources["VisibilityAnimTimer"] = Visibility.Hidden;
 			Application.Current.Resources["MarginAnim1"] = new Thickness(0, 65, 0, 0);
 			Application.Current.Resources["MarginAnim2"] = new Thickness(0, -3, 0, 0);
-			winIndex.vpnPower = 0;
+			winIndex.vpnPower = VpnState.Disconnected;
 
 			if (Properties.Settings.Default.KillSwitch)
 			{

@@ -86,7 +86,7 @@ namespace VpnClient.Wpf.CustomWindows
                 VpnClient.Properties.Settings.Default.ServerType = VpnClient.ViewModel.ConfigType.Config.SMART.ToString();
                 VpnClient.Properties.Settings.Default.ServerName = VpnClient.ViewModel.ConfigType.Config.SMART.ToString();
             }
-            string server = (string)VpnClient.Properties.Settings.Default.ServerType;
+            string server = VpnClient.Properties.Settings.Default.ServerType;
             if (VpnClient.Properties.Settings.Default.ServerType != "")
             {
                 Application.Current.Resources["StrServerProtocol"] = VpnClient.Properties.Settings.Default.ServerType;
@@ -149,7 +149,7 @@ namespace VpnClient.Wpf.CustomWindows
             if (VpnClient.Utilitis.PublicClass.IsUserExpired(VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].expdate))
                 return;
             VpnClient.Utilitis.PublicClass.Log((VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\logVpnWelvitro.txt"), "Selecting Random Server and Config Time:" + DateTime.Now.Second);
-            if (vpnPower == 0)
+            if (vpnPower == VpnState.Disconnected)
             {
                 VpnClient.Wpf.CustomUserControls.ServersIndexUC severIndex = new VpnClient.Wpf.CustomUserControls.ServersIndexUC();
                 if (VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.SMART.ToString() || VpnClient.Properties.Settings.Default.ServerType == VpnClient.ViewModel.ConfigType.Config.هوشمند.ToString())
@@ -171,7 +171,7 @@ namespace VpnClient.Wpf.CustomWindows
             VpnClient.Utilitis.PublicClass.Log((VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\logVpnWelvitro.txt"), "App Ok SoFar ");
             if (((config == VpnClient.ViewModel.ConfigType.Config.L2TP.ToString()) || (config == VpnClient.ViewModel.ConfigType.Config.PPTP.ToString())) || ((config == VpnClient.ViewModel.ConfigType.Config.IKEV2.ToString()) || (config == VpnClient.ViewModel.ConfigType.Config.IPSEC.ToString())) || (config == VpnClient.ViewModel.ConfigType.Config.SSTP.ToString()))
             {
-                if (vpnPower == 0)
+                if (vpnPower == VpnState.Disconnected)
                 {
                     this.ChangeToWatingToConnect();
                     string presharedkey = null;
@@ -225,7 +225,7 @@ namespace VpnClient.Wpf.CustomWindows
                         }
 
                         Vpns.ChangeUiToUnConnected();
-                        vpnPower = 0;
+                        vpnPower = VpnState.Disconnected;
                     }
 
                 }
@@ -277,7 +277,7 @@ namespace VpnClient.Wpf.CustomWindows
             }
             else if (((config == VpnClient.ViewModel.ConfigType.Config.OPENVPN.ToString())) || (config == "WELVITRO+"))
             {
-                if (vpnPower == 0)
+                if (vpnPower == VpnState.Disconnected)
                 {
                     ChangeToWatingToConnect();
                     VpnClient.Utilitis.PublicClass.Log((VpnClient.Utilitis.PublicClass.GetCurrentDirectori() + @"\logVpnWelvitro.txt"), "Code Is Going to Create OpenVpn:" + DateTime.Now);
@@ -305,11 +305,11 @@ namespace VpnClient.Wpf.CustomWindows
             }
             else if (config == "ShadowSocks")
             {
-                if (vpnPower == 0)
+                if (vpnPower == VpnState.Disconnected)
                 {
                     ChangeToWatingToConnect();
                     await StartSSR();
-                    if (vpnPower == 0)
+                    if (vpnPower == VpnState.Disconnected)
                     {
                         await Task.Run(() => _controller.Stop());
                         return;
@@ -350,7 +350,7 @@ namespace VpnClient.Wpf.CustomWindows
                 cisco.onStatusChanged += new VpnClient.Utilities.ConnectionStatusChanged(Vpns.CiscoNew_onStatusChanged);
                 cisco.onConnectionChanged += new VpnClient.Utilities.ConnectionChangedEvent(Vpns.CiscoNew_onConnectionChanged);
 
-                if (vpnPower == 0)
+                if (vpnPower == VpnState.Disconnected)
                 {
                     ResetCiscoNewLogs();
                     Vpns.isConnectService = 0;
@@ -381,7 +381,7 @@ namespace VpnClient.Wpf.CustomWindows
             }
             else if (config == VpnClient.ViewModel.ConfigType.Config.OPENCONNECT.ToString())
             {
-                if (vpnPower == 0)
+                if (vpnPower == VpnState.Disconnected)
                 {
                     Vpns.isConnectService = 0;
                     ChangeToWatingToConnect();
@@ -434,7 +434,7 @@ namespace VpnClient.Wpf.CustomWindows
             }
             else if (string.Equals(config, VpnClient.ViewModel.ConfigType.Config.KERIO.ToString(), StringComparison.InvariantCultureIgnoreCase))
             {
-                if (vpnPower == 0)
+                if (vpnPower == VpnState.Disconnected)
                 {
                     Vpns.isConnectService = 0;
                     ChangeToWatingToConnect();
@@ -473,7 +473,7 @@ namespace VpnClient.Wpf.CustomWindows
                     Vpns.ChangeUiToUnConnected();
                 }
             }
-            if ((binanceMode && (vpnPower == 0)))
+            if ((binanceMode && (vpnPower == VpnState.Disconnected)))
             {
                 Application.Current.Resources["StrServerProtocol"] = "Binance";
                 binanceMode = false;
