@@ -101,42 +101,42 @@ namespace VpnClient.Wpf.CustomUserControls
                     // Returns to the main view and stops all ping timers.
                     BtnBack_Click(null, null);
                 }
-                List<BinanceServer> list2 = ListBoxCountry.SelectedItem as List<BinanceServer>;
-                if (list2 != null)
+                List<BinanceServer> binanceServers = ListBoxCountry.SelectedItem as List<BinanceServer>;
+                if (binanceServers != null)
                 {
                     // Outside Binance mode, the previously saved BinanceProtocol is left
                     // unchanged.
                     if (Settings.Default.ServerType == "Binance")
                     {
-                        string NewProtocol = winIndex.GetCorrectedProtocolName(list2[0].name_protocol);
+                        string NewProtocol = winIndex.GetCorrectedProtocolName(binanceServers[0].name_protocol);
                         Application.Current.Resources["StrBinaceNameProtocol"] = NewProtocol;
                         Settings.Default.BinanceProtocol = NewProtocol;
                     }
-                    BitmapImage img = new BitmapImage(list2[0].Photoserver);
+                    BitmapImage img = new BitmapImage(binanceServers[0].Photoserver);
                     Application.Current.Resources["IconServerCountry"] = img;
-                    Application.Current.Resources["StrServerAdress"] = list2[0].ip;
-                    Application.Current.Resources["StrPreShareKey"] = list2[0].presharekey;
-                    if (list2[0].tcp_openvpn == null)
-                        Settings.Default.CfgOpenVpn = list2[0].udp_openvpn;
+                    Application.Current.Resources["StrServerAdress"] = binanceServers[0].ip;
+                    Application.Current.Resources["StrPreShareKey"] = binanceServers[0].presharekey;
+                    if (binanceServers[0].tcp_openvpn == null)
+                        Settings.Default.CfgOpenVpn = binanceServers[0].udp_openvpn;
                     else
-                        Settings.Default.CfgOpenVpn = list2[0].tcp_openvpn;
+                        Settings.Default.CfgOpenVpn = binanceServers[0].tcp_openvpn;
                     if (Settings.Default.En)
                     {
-                        Settings.Default.ServerName = list2[0].eng_nameserver.ToUpper();
-                        Settings.Default.ServerNameEn = list2[0].eng_nameserver.ToUpper();
-                        Settings.Default.ServerNameFa = list2[0].per_nameserver;
-                        Application.Current.Resources["StrServerCountry"] = list2[0].eng_nameserver.ToUpper();
+                        Settings.Default.ServerName = binanceServers[0].eng_nameserver.ToUpper();
+                        Settings.Default.ServerNameEn = binanceServers[0].eng_nameserver.ToUpper();
+                        Settings.Default.ServerNameFa = binanceServers[0].per_nameserver;
+                        Application.Current.Resources["StrServerCountry"] = binanceServers[0].eng_nameserver.ToUpper();
                     }
                     else
                     {
-                        Settings.Default.ServerName = list2[0].per_nameserver;
-                        Settings.Default.ServerNameFa = list2[0].per_nameserver;
-                        Settings.Default.ServerNameEn = list2[0].eng_nameserver.ToUpper();
-                        Application.Current.Resources["StrServerCountry"] = list2[0].per_nameserver;
+                        Settings.Default.ServerName = binanceServers[0].per_nameserver;
+                        Settings.Default.ServerNameFa = binanceServers[0].per_nameserver;
+                        Settings.Default.ServerNameEn = binanceServers[0].eng_nameserver.ToUpper();
+                        Application.Current.Resources["StrServerCountry"] = binanceServers[0].per_nameserver;
                     }
-                    Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(list2[0].Photoserver.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
-                    Settings.Default.PresharedKey = list2[0].presharekey;
-                    Settings.Default.ServerAddres = list2[0].ip;
+                    Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(binanceServers[0].Photoserver.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
+                    Settings.Default.PresharedKey = binanceServers[0].presharekey;
+                    Settings.Default.ServerAddres = binanceServers[0].ip;
                     Settings.Default.Save();
                     BtnBack_Click(null, null);
                 }
@@ -149,18 +149,18 @@ namespace VpnClient.Wpf.CustomUserControls
 
         private void ServerRowUC_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            ServerRowUC obj = sender as ServerRowUC;
+            ServerRowUC row = sender as ServerRowUC;
             // Cleared first, so a sender that is not a ServerRowUC never blocks the next
             // SelectionChanged.
             isProccesd = false;
-            if (obj != null)
+            if (row != null)
             {
                 isProccesd = true;
                 // In ping mode the click only refreshes this row's latency and does not select the
                 // server. The static flag is then cleared, so the next click selects.
                 if (IsClickOnPing)
                 {
-                    GetPing(obj.AddressServer ?? obj.IpServerB, sender);
+                    GetPing(row.AddressServer ?? row.IpServerB, sender);
                     IsClickOnPing = false;
                 }
                 else
@@ -170,73 +170,73 @@ namespace VpnClient.Wpf.CustomUserControls
                     // A row with ImgRow set is a regular server. Otherwise the Binance fields
                     // ending in B are used, and the corrected protocol name is stored whatever the
                     // ServerType.
-                    if (obj.ImgRow != null)
+                    if (row.ImgRow != null)
                     {
-                        img = new BitmapImage(obj.ImgRow);
-                        Application.Current.Resources["StrServerAdress"] = obj.AddressServer;
+                        img = new BitmapImage(row.ImgRow);
+                        Application.Current.Resources["StrServerAdress"] = row.AddressServer;
                         if (Settings.Default.En)
                         {
-                            Settings.Default.ServerName = obj.TxtHiddenEn.ToUpper();
-                            Settings.Default.ServerNameEn = obj.TxtHiddenEn.ToUpper();
-                            Settings.Default.ServerNameFa = obj.TxtHiddenFa;
-                            Application.Current.Resources["StrServerCountry"] = obj.TxtHiddenEn.ToUpper();
+                            Settings.Default.ServerName = row.TxtHiddenEn.ToUpper();
+                            Settings.Default.ServerNameEn = row.TxtHiddenEn.ToUpper();
+                            Settings.Default.ServerNameFa = row.TxtHiddenFa;
+                            Application.Current.Resources["StrServerCountry"] = row.TxtHiddenEn.ToUpper();
                         }
                         else
                         {
-                            Settings.Default.ServerName = obj.TxtHiddenFa;
-                            Settings.Default.ServerNameFa = obj.TxtHiddenFa;
-                            Settings.Default.ServerNameEn = obj.TxtHiddenEn.ToUpper();
-                            Application.Current.Resources["StrServerCountry"] = obj.TxtHiddenFa;
+                            Settings.Default.ServerName = row.TxtHiddenFa;
+                            Settings.Default.ServerNameFa = row.TxtHiddenFa;
+                            Settings.Default.ServerNameEn = row.TxtHiddenEn.ToUpper();
+                            Application.Current.Resources["StrServerCountry"] = row.TxtHiddenFa;
                         }
                         Settings.Default.BinanceProtocol = "0";
-                        Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(obj.ImgRow.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
-                        Settings.Default.PresharedKey = obj.PreSharedKey;
-                        Settings.Default.ServerAddres = obj.AddressServer;
-                        Settings.Default.PresharedKey = obj.PreSharedKey;
+                        Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(row.ImgRow.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
+                        Settings.Default.PresharedKey = row.PreSharedKey;
+                        Settings.Default.ServerAddres = row.AddressServer;
+                        Settings.Default.PresharedKey = row.PreSharedKey;
                     }
                     else
                     {
-                        img = new BitmapImage(obj.ImgRowB);
-                        Application.Current.Resources["StrServerAdress"] = obj.IpServerB;
+                        img = new BitmapImage(row.ImgRowB);
+                        Application.Current.Resources["StrServerAdress"] = row.IpServerB;
                         if (Settings.Default.En)
                         {
-                            Settings.Default.ServerName = obj.NameServerEnB.ToUpper();
-                            Settings.Default.ServerNameEn = obj.NameServerEnB.ToUpper();
-                            Settings.Default.ServerNameFa = obj.NameServerFaB;
-                            Application.Current.Resources["StrServerCountry"] = obj.NameServerEnB.ToUpper();
+                            Settings.Default.ServerName = row.NameServerEnB.ToUpper();
+                            Settings.Default.ServerNameEn = row.NameServerEnB.ToUpper();
+                            Settings.Default.ServerNameFa = row.NameServerFaB;
+                            Application.Current.Resources["StrServerCountry"] = row.NameServerEnB.ToUpper();
                         }
                         else
                         {
-                            Settings.Default.ServerName = obj.NameServerFaB;
-                            Settings.Default.ServerNameFa = obj.NameServerFaB;
-                            Settings.Default.ServerNameEn = obj.NameServerEnB.ToUpper();
-                            Application.Current.Resources["StrServerCountry"] = obj.NameServerFaB;
+                            Settings.Default.ServerName = row.NameServerFaB;
+                            Settings.Default.ServerNameFa = row.NameServerFaB;
+                            Settings.Default.ServerNameEn = row.NameServerEnB.ToUpper();
+                            Application.Current.Resources["StrServerCountry"] = row.NameServerFaB;
                         }
-                        Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(obj.ImgRowB.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
-                        Settings.Default.ServerAddres = obj.IpServerB;
-                        Settings.Default.PresharedKey = obj.PreSharedKey;
-                        string NewProtocol = winIndex.GetCorrectedProtocolName(obj.ProtocolNameB);
+                        Settings.Default.ServerCountryIcon = PublicClass.SaveImageFromWeb(row.ImgRowB.OriginalString, Environment.CurrentDirectory + "/IconCountry.png", Environment.CurrentDirectory + "/IconCountry1.png");
+                        Settings.Default.ServerAddres = row.IpServerB;
+                        Settings.Default.PresharedKey = row.PreSharedKey;
+                        string NewProtocol = winIndex.GetCorrectedProtocolName(row.ProtocolNameB);
                         Application.Current.Resources["StrBinaceNameProtocol"] = NewProtocol;
                         Settings.Default.BinanceProtocol = NewProtocol;
                     }
 
-                    Application.Current.Resources["StrPortShadowsocks"] = obj.SSRPort;
-                    Application.Current.Resources["StrPasswordShadowsocks"] = obj.SSRPassword;
-                    Application.Current.Resources["StrObfsShadowsocks"] = obj.SSrOBFS;
-                    Application.Current.Resources["StrEncryptionShadowsocks"] = obj.SSREncription;
-                    Application.Current.Resources["StrssrLinkShadowsocks"] = obj.SSRLink;
+                    Application.Current.Resources["StrPortShadowsocks"] = row.SSRPort;
+                    Application.Current.Resources["StrPasswordShadowsocks"] = row.SSRPassword;
+                    Application.Current.Resources["StrObfsShadowsocks"] = row.SSrOBFS;
+                    Application.Current.Resources["StrEncryptionShadowsocks"] = row.SSREncription;
+                    Application.Current.Resources["StrssrLinkShadowsocks"] = row.SSRLink;
 
-                    Settings.Default.SSRPort = obj.SSRPort;
-                    Settings.Default.SSRLink = obj.SSRLink;
-                    Settings.Default.SSRPassword = obj.SSRPassword;
-                    Settings.Default.SSREncription = obj.SSREncription;
-                    Settings.Default.SSROBFS = obj.SSrOBFS;
+                    Settings.Default.SSRPort = row.SSRPort;
+                    Settings.Default.SSRLink = row.SSRLink;
+                    Settings.Default.SSRPassword = row.SSRPassword;
+                    Settings.Default.SSREncription = row.SSREncription;
+                    Settings.Default.SSROBFS = row.SSrOBFS;
 
                     Application.Current.Resources["IconServerCountry"] = img;
-                    if (obj.ConfigOpenVpnTcp == null)
-                        Settings.Default.CfgOpenVpn = obj.ConfigOpenVpnUdp;
+                    if (row.ConfigOpenVpnTcp == null)
+                        Settings.Default.CfgOpenVpn = row.ConfigOpenVpnUdp;
                     else
-                        Settings.Default.CfgOpenVpn = obj.ConfigOpenVpnTcp;
+                        Settings.Default.CfgOpenVpn = row.ConfigOpenVpnTcp;
                     Settings.Default.Save();
                     BtnBack_Click(null, null);
                 }
@@ -347,22 +347,21 @@ namespace VpnClient.Wpf.CustomUserControls
 
         }
 
-        public async static void GetPing(string address, object obj)
+        public async static void GetPing(string address, object row)
         {   
-            var PING = await PublicClass.Ping(address);
-            var pingTime = PING;
-            var lst = GetChartPercent(pingTime);
+            var pingTime = await PublicClass.Ping(address);
+            var brushes = GetChartPercent(pingTime);
             // Invoke puts the control updates on the UI thread, whatever thread the await resumed
-            // on. obj must be a ServerRowUC, or the cast throws inside the dispatcher call.
+            // on. row must be a ServerRowUC, or the cast throws inside the dispatcher call.
             Application.Current.Dispatcher.Invoke(() =>
             {
-                    ((ServerRowUC)obj).TxtPing = pingTime.ToString() + " ms";
-                    ((ServerRowUC)obj).Chart.ColorBrush = lst[0];
-                    ((ServerRowUC)obj).Chart.ColorBrush2 = lst[1];
-                    ((ServerRowUC)obj).Chart.ColorBrush3 = lst[2];
-                    ((ServerRowUC)obj).Chart.ColorBrush4 = lst[3];
-                    ((ServerRowUC)obj).TextBlockPing.Visibility = Visibility.Visible;
-                    ((ServerRowUC)obj).Chart.Visibility = Visibility.Visible;
+                    ((ServerRowUC)row).TxtPing = pingTime.ToString() + " ms";
+                    ((ServerRowUC)row).Chart.ColorBrush = brushes[0];
+                    ((ServerRowUC)row).Chart.ColorBrush2 = brushes[1];
+                    ((ServerRowUC)row).Chart.ColorBrush3 = brushes[2];
+                    ((ServerRowUC)row).Chart.ColorBrush4 = brushes[3];
+                    ((ServerRowUC)row).TextBlockPing.Visibility = Visibility.Visible;
+                    ((ServerRowUC)row).Chart.Visibility = Visibility.Visible;
             });
         }
 
