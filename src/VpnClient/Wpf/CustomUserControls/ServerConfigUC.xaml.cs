@@ -118,26 +118,26 @@ namespace VpnClient.Wpf.CustomUserControls
                     // The row text is matched against the upper-case "SHADOWSOCKS", but the
                     // resource and ServerType store the mixed-case "ShadowSocks". Code reading
                     // ServerType must expect the mixed-case form.
-                    Application.Current.Resources["StrServerProtocol"] = "ShadowSocks".ToString();
+                    Application.Current.Resources["StrServerProtocol"] = "ShadowSocks";
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconSSR") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/SSR.png", UriKind.Absolute));
-                    Settings.Default.ServerType = "ShadowSocks".ToString();
+                    Settings.Default.ServerType = "ShadowSocks";
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.TxtRow == "Binance".ToString())
+                else if (scul.TxtRow == "Binance")
                 {
                     // Binance is compared and stored as a literal rather than through
                     // ConfigType.Config, so the two spellings in this branch must stay identical.
-                    Application.Current.Resources["StrServerProtocol"] = "Binance".ToString();
+                    Application.Current.Resources["StrServerProtocol"] = "Binance";
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconBinance") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/binance.png", UriKind.Absolute));
-                    Settings.Default.ServerType = "Binance".ToString();
+                    Settings.Default.ServerType = "Binance";
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
@@ -394,14 +394,14 @@ namespace VpnClient.Wpf.CustomUserControls
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconSSR") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/SSR.png", UriKind.Absolute));
-                    Settings.Default.ServerType = "ShadowSocks".ToString();
+                    Settings.Default.ServerType = "ShadowSocks";
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 
                     BtnBack_Click(null, null);
 
                 }
-                else if (scul.Name == "Binance".ToString())
+                else if (scul.Name == "Binance")
                 {
                     // As in the row handler, Binance is a literal, and the test and stored values
                     // must stay identical.
@@ -409,7 +409,7 @@ namespace VpnClient.Wpf.CustomUserControls
                     Application.Current.Resources["IconServerProtocol"] = Application.Current.FindResource("IconBinance") as ImageSource;
                     var bit = new BitmapImage(new Uri($"pack://application:,,,/{System.Reflection.Assembly.GetExecutingAssembly().GetName().Name};component/" +
                        $"/Assets/drawable/Config/binance.png", UriKind.Absolute));
-                    Settings.Default.ServerType = "Binance".ToString();
+                    Settings.Default.ServerType = "Binance";
                     Settings.Default.ServerIcon = Utilitis.PublicClass.Save(bit, Environment.CurrentDirectory + "/IconConfig.png", Environment.CurrentDirectory + "/IconConfig1.png");
                     Settings.Default.Save();
 

@@ -128,11 +128,11 @@ namespace VpnClient.Wpf.CustomUserControls
                 {
                     path = "/Assets/drawable/Config/openvpn.png";
                 }
-                if (string.Equals(name, "ShadowSocks".ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, "ShadowSocks", System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/SSR.png";
                 }
-                if (string.Equals(name, "Binance".ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                if (string.Equals(name, "Binance", System.StringComparison.InvariantCultureIgnoreCase))
                 {
                     path = "/Assets/drawable/Config/binance.png";
                 }
@@ -279,7 +279,7 @@ namespace VpnClient.Wpf.CustomUserControls
                     newList.Add(oldList[i]);
                     globalConfigIsAdded = true;
                 }
-                else if (counter == 0 && string.Equals(oldList[i].Name, "WELVITRO+".ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (counter == 0 && string.Equals(oldList[i].Name, "WELVITRO+", System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     newList.Add(oldList[i]);
                     // After the loop's i++ the rescan starts at index 1, so index 0 is looked at
@@ -289,13 +289,13 @@ namespace VpnClient.Wpf.CustomUserControls
                     i = 0;
                     counter++;
                 }
-                else if (counter == 1 && string.Equals(oldList[i].Name, "Binance".ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (counter == 1 && string.Equals(oldList[i].Name, "Binance", System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     newList.Add(oldList[i]);
                     i = 0;
                     counter++;
                 }
-                else if (counter == 2 && string.Equals(oldList[i].Name, "ShadowSocks".ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (counter == 2 && string.Equals(oldList[i].Name, "ShadowSocks", System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     newList.Add(oldList[i]);
                     i = 0;
@@ -511,11 +511,11 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, "ShadowSocks".ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, "ShadowSocks", System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     foreach (var item in winSplash.Servers)
                     {
-                        if (string.Equals(item.Key, "ShadowSocks".ToString(), System.StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(item.Key, "ShadowSocks", System.StringComparison.InvariantCultureIgnoreCase))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
@@ -524,7 +524,7 @@ namespace VpnClient.Wpf.CustomUserControls
                         }
                     }
                 }
-                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, "Binance".ToString(), System.StringComparison.CurrentCultureIgnoreCase))
+                else if (string.Equals(Application.Current.FindResource("StrServerProtocol") as string, "Binance", System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     // Binance servers come from winSplash.BinanceServers rather than from a group
                     // in Servers.
@@ -594,7 +594,7 @@ namespace VpnClient.Wpf.CustomUserControls
             {
                 if (winSplash.BinanceServers.Count > 0)
                 {
-                    newConfigList.Add(new ConfigUserControl { Name = "Binance".ToString(), Config_Icon = new System.Uri(await GetImgSource("Binance".ToString()), System.UriKind.Relative), isSelcted = await GetSelectedItem("Binance".ToString()), brush = await GetBrushItem("Binance".ToString()) });
+                    newConfigList.Add(new ConfigUserControl { Name = "Binance", Config_Icon = new System.Uri(await GetImgSource("Binance"), System.UriKind.Relative), isSelcted = await GetSelectedItem("Binance"), brush = await GetBrushItem("Binance") });
                 }
             }
 
