@@ -83,10 +83,10 @@ namespace VpnClient.Wpf.CustomUserControls
 
                         // A new timer is made on every copy. Each timer stops itself on its first
                         // tick, so it closes the dialog once, about 3 seconds later.
-                        var DispatcherTimer = new DispatcherTimer();
-                        DispatcherTimer.Interval = TimeSpan.FromSeconds(3);
-                        DispatcherTimer.Tick += new EventHandler(DispatcherTimer_Tick);
-                        DispatcherTimer.Start();
+                        var timer = new DispatcherTimer();
+                        timer.Interval = TimeSpan.FromSeconds(3);
+                        timer.Tick += new EventHandler(DispatcherTimer_Tick);
+                        timer.Start();
                     }
                 }
             }
@@ -164,9 +164,9 @@ namespace VpnClient.Wpf.CustomUserControls
 
                             // Centering runs after Text is assigned so it applies to the blocks
                             // that assignment produced.
-                            foreach (var VARIABLE in termsUc.RichTextBoxHtml.Document.Blocks)
+                            foreach (var block in termsUc.RichTextBoxHtml.Document.Blocks)
                             {
-                                VARIABLE.TextAlignment = TextAlignment.Center;
+                                block.TextAlignment = TextAlignment.Center;
                             }
                         }
                     }
@@ -182,9 +182,9 @@ namespace VpnClient.Wpf.CustomUserControls
                         {
                             termsUc = new TermsUc();
                             termsUc.RichTextBoxHtml.Text = winSplash.AppShares[0].Array[0].per_rules;
-                            foreach (var VARIABLE in termsUc.RichTextBoxHtml.Document.Blocks)
+                            foreach (var block in termsUc.RichTextBoxHtml.Document.Blocks)
                             {
-                                VARIABLE.TextAlignment = TextAlignment.Center;
+                                block.TextAlignment = TextAlignment.Center;
                             }
                         }
                     }
@@ -201,10 +201,10 @@ namespace VpnClient.Wpf.CustomUserControls
 
         private void BtnExit_Click(object sender, RoutedEventArgs e)
         {
-            string IsRunn = App.Current.Resources["StrThreadMustBeClose"] as string;
+            string stopSign = App.Current.Resources["StrThreadMustBeClose"] as string;
             // Logging out is allowed only when this shared resource holds exactly "y". Any other
             // value, including a missing key, shows the disconnect prompt instead.
-            if (IsRunn == "y")
+            if (stopSign == "y")
             {
                 // The stored credentials are blanked and saved before the login window opens, so
                 // they are not kept for the next start.
