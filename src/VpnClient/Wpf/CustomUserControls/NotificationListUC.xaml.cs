@@ -25,7 +25,7 @@ namespace VpnClient.Wpf.CustomUserControls
         /// Not assigned or read in this file; the detail view is built locally in
         /// LoadNotificationId.
         /// </summary>
-        public VpnClient.CustomUserControls.NotificationMoreUC MyProperty { get; set; }
+        public VpnClient.CustomUserControls.NotificationMoreUC DetailView { get; set; }
         public static string PathCache = PublicClass.GetCurrentDirectori() + "\\Cache\\";
 
 
@@ -342,12 +342,12 @@ namespace VpnClient.Wpf.CustomUserControls
         /// </summary>
         public static bool IsNotifUnSeen(int idNotfication)
         {
-            var notificationSeen = CustomWindows.winSplash.UnSeenNotifs.FirstOrDefault
+            var unseenNotification = CustomWindows.winSplash.UnSeenNotifs.FirstOrDefault
 
                 (n => n.id == idNotfication);
 
             // فقط چک میشود که نال ورودی هست یا خیر
-            return notificationSeen != null;
+            return unseenNotification != null;
         }
 
         /// <summary>
