@@ -144,8 +144,8 @@ namespace VpnClient.Wpf.CustomUserControls
             // Initialize.
             try
             {
-                string[] DirPath = Directory.GetFiles(NotificationListUC.PathCache);
-                foreach (string item in DirPath)
+                string[] filePaths = Directory.GetFiles(NotificationListUC.PathCache);
+                foreach (string item in filePaths)
                 {
                     try
                     {
