@@ -32,17 +32,17 @@ namespace VpnClient.Commands
         /// </summary>
         public override void Execute(object parameter)
         {
-            object[] obj = { ucDetialProxy.TextBoxAddress.Text, ucDetialProxy.TextBoxPort.Text, ucDetialProxy.TextBoxUserName.Text, ucDetialProxy.TextBoxPassword.Text, ucDetialProxy.TxtId.Text };
-            if ((obj[4] as string) == "")//them
+            object[] fields = { ucDetialProxy.TextBoxAddress.Text, ucDetialProxy.TextBoxPort.Text, ucDetialProxy.TextBoxUserName.Text, ucDetialProxy.TextBoxPassword.Text, ucDetialProxy.TxtId.Text };
+            if ((fields[4] as string) == "")//them
             {
                 try
                 {
                     MyProxy proxy = new MyProxy()
                     {
-                        Address = obj[0].ToString(),
-                        Port = int.Parse(obj[1].ToString()),
-                        Username = obj[2].ToString(),
-                        Password = obj[3].ToString(),
+                        Address = fields[0].ToString(),
+                        Port = int.Parse(fields[1].ToString()),
+                        Username = fields[2].ToString(),
+                        Password = fields[3].ToString(),
                         Id = Guid.NewGuid().ToString()
                     };
 
@@ -66,11 +66,11 @@ namespace VpnClient.Commands
                 {
                     MyProxy proxy = new MyProxy()
                     {
-                        Address = obj[0].ToString(),
-                        Port = int.Parse(obj[1].ToString()),
-                        Username = obj[2].ToString(),
-                        Password = obj[3].ToString(),
-                        Id = obj[4].ToString()
+                        Address = fields[0].ToString(),
+                        Port = int.Parse(fields[1].ToString()),
+                        Username = fields[2].ToString(),
+                        Password = fields[3].ToString(),
+                        Id = fields[4].ToString()
                     };
 
                     List<MyProxy> proxies = ProxyMethods.GetProxies();

@@ -8,11 +8,11 @@ namespace VpnClient.Commands
 {
     public  class SetCurrentProxyCommand : CommandBase
     {
-        private winBypassFilter winBypassFilter1;
+        private winBypassFilter bypassFilterWindow;
 
         public SetCurrentProxyCommand(winBypassFilter winBypassFilter)
         {
-            this.winBypassFilter1 = winBypassFilter;
+            this.bypassFilterWindow = winBypassFilter;
         }
 
         public override bool CanExecute(object parameter)
@@ -47,7 +47,7 @@ namespace VpnClient.Commands
                 Properties.Settings.Default.Save();
             }
 
-            winBypassFilter1.Close();
+            bypassFilterWindow.Close();
         }
     }
 }

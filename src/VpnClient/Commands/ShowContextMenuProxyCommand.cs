@@ -8,9 +8,9 @@ namespace VpnClient.Commands
     {
         private ProxyItemUC proxyItemUC;
 
-        public ShowContextMenuProxyCommand(ProxyItemUC proxyList)
+        public ShowContextMenuProxyCommand(ProxyItemUC proxyItem)
         {
-            proxyItemUC = proxyList;
+            proxyItemUC = proxyItem;
         }
 
         public override bool CanExecute(object parameter)
