@@ -35,14 +35,14 @@ namespace VpnClient.CustomUserControls
         void BtnOpenUAC_Click() {
 
             // Both files must exist, or neither is started.
-            string Path = PublicClass.GetCurrentDirectori() + @"\Services\Vpns\uac.exe";
-            string Path2 = PublicClass.GetCurrentDirectori() + @"\Services\Vpns\MOAL setting.reg";
-            if (System.IO.File.Exists(Path) && System.IO.File.Exists(Path2))
+            string uacPath = PublicClass.GetCurrentDirectori() + @"\Services\Vpns\uac.exe";
+            string regPath = PublicClass.GetCurrentDirectori() + @"\Services\Vpns\MOAL setting.reg";
+            if (System.IO.File.Exists(uacPath) && System.IO.File.Exists(regPath))
             {
-                System.Diagnostics.Process.Start(Path);
+                System.Diagnostics.Process.Start(uacPath);
                 // The .reg file opens through its shell association. The two processes are not
                 // awaited and may run at the same time.
-                System.Diagnostics.Process.Start(Path2);
+                System.Diagnostics.Process.Start(regPath);
 
             }
         }
@@ -66,16 +66,16 @@ namespace VpnClient.CustomUserControls
             await Task.Run(() =>
             {
 
-                var l = DeviceClass.Load(DeviceFiter.net);
-                var n = l.FirstOrDefault(f => f.Description == "Network adapters");
-                if (n != null)
+                var deviceClasses = DeviceClass.Load(DeviceFiter.net);
+                var networkAdapters = deviceClasses.FirstOrDefault(f => f.Description == "Network adapters");
+                if (networkAdapters != null)
                 {
 
 
                     // Uninstalls only when a device with exactly this name is under "Network
                     // adapters". Install runs in every case.
-                    var k = n.Devices.FirstOrDefault(f => f.Name == "TAP-Windows Adapter V9");
-                    if (k != null)
+                    var tapAdapter = networkAdapters.Devices.FirstOrDefault(f => f.Name == "TAP-Windows Adapter V9");
+                    if (tapAdapter != null)
                     {
                         Cisco.CiscoDriver = false;
                         Cisco.UnistallDriverCisco();
