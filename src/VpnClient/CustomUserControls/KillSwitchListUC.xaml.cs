@@ -46,18 +46,18 @@ namespace VpnClient.CustomUserControls
             List<KillSwitchItem> killApp = new List<KillSwitchItem>();
             if (File.Exists(Utilitis.KillSwitch.KillSwitchAppsPath))
             {
-                var lines = File.ReadAllText(Utilitis.KillSwitch.KillSwitchAppsPath);
+                var text = File.ReadAllText(Utilitis.KillSwitch.KillSwitchAppsPath);
 
                 // Entries must be separated by CRLF. With bare LF endings the whole file is one
                 // line, and only its first entry is read.
-                var a = lines.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
-                for (int i = 0; i < a.Length; i++)
+                var lines = text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
+                for (int i = 0; i < lines.Length; i++)
                 {
-                    var b = a[i].Split(new string[] { "+++" }, System.StringSplitOptions.None);
-                    if (b.Length > 1)
+                    var fields = lines[i].Split(new string[] { "+++" }, System.StringSplitOptions.None);
+                    if (fields.Length > 1)
                     {
-                        var path = b[1];
-                        var name = b[0];
+                        var path = fields[1];
+                        var name = fields[0];
                         killApp.Add(new KillSwitchItem(name, path));
                     }
                 }
