@@ -134,9 +134,9 @@ namespace VpnClient.CustomUserControls
         {
             await Task.Run(async () =>
             {
-                System.ComponentModel.AsyncCompletedEventHandler EventHandler;
-                System.Net.DownloadProgressChangedEventHandler EventHandler2;
-                EventHandler = (s, e1) =>
+                System.ComponentModel.AsyncCompletedEventHandler completedHandler;
+                System.Net.DownloadProgressChangedEventHandler progressHandler;
+                completedHandler = (s, e1) =>
                 {
                     var file = (s as System.Net.WebClient).QueryString["file"];
                     Wpf.CustomWindows.winSplash.MediaPlayerListIsDownlading.Remove(file);
@@ -152,7 +152,7 @@ namespace VpnClient.CustomUserControls
                     });
                     }
                 };
-                EventHandler2 = (s, e1) =>
+                progressHandler = (s, e1) =>
                    {
                        var file = (s as System.Net.WebClient).QueryString["file"];
                        if (fileName == file)
@@ -165,7 +165,7 @@ namespace VpnClient.CustomUserControls
                        }
                    };
                 Wpf.CustomWindows.winSplash.MediaPlayerListIsDownlading.Add(fileName);
-                await Utilitis.PublicClass.SaveUri(new Uri(theDownloadUrl), fileName, EventHandler, EventHandler2, fileName);
+                await Utilitis.PublicClass.SaveUri(new Uri(theDownloadUrl), fileName, completedHandler, progressHandler, fileName);
             });
         }
         private void Play()
