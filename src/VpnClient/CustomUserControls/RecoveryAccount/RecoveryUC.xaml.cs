@@ -86,8 +86,7 @@ namespace VpnClient.CustomUserControls.RecoveryAccount
                 if (methoudApi == 1)
                 {
                     mostExit = false;
-                    var data = await JsonToClass.GetRequestChangePassUserAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, username, password, phone);
-                    RequestRecovery request = data;
+                    RequestRecovery request = await JsonToClass.GetRequestChangePassUserAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, username, password, phone);
                     if (request != null)
                     {
                         // Status "-1", "-2" or "False" in any letter case shows the server message
@@ -142,8 +141,7 @@ namespace VpnClient.CustomUserControls.RecoveryAccount
                 }
                 else if (methoudApi == 2)
                 {
-                    var data = await JsonToClass.GetConfirmationChangePassUserAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, username, password, user_id, sms, job, id_account, toke_aacount);
-                    RequestRecovery request = data;
+                    RequestRecovery request = await JsonToClass.GetConfirmationChangePassUserAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, username, password, user_id, sms, job, id_account, toke_aacount);
                     if (request != null)
                     {
                         // Here "0" also counts as failure, and any unrecognized status falls
@@ -220,8 +218,7 @@ namespace VpnClient.CustomUserControls.RecoveryAccount
                 else if (methoudApi == 3)
                 {
                     mostExit = false;
-                    var data = await JsonToClass.GetSendCodeRecoveryAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, phone);
-                    RequestRecovery request = data;
+                    RequestRecovery request = await JsonToClass.GetSendCodeRecoveryAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, phone);
                     if (request != null)
                     {
                         if (request.status == "-1" || request.status == "-2" || request.status.Equals("False", System.StringComparison.InvariantCultureIgnoreCase))// False
@@ -264,8 +261,7 @@ namespace VpnClient.CustomUserControls.RecoveryAccount
                 }
                 else if(methoudApi == 4)
                 {
-                    var data = await JsonToClass.GetRequestRecoveryAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, sms, user_id, toke_aacount, id_account);
-                    ArrayConfirmationRecovery request = data;
+                    ArrayConfirmationRecovery request = await JsonToClass.GetRequestRecoveryAsync(Properties.Settings.Default.UrlApi, winSplash.myProxy, sms, user_id, toke_aacount, id_account);
                     if (request != null)
                     {
                         if (request.status == "-1" || request.status == "-2" || request.status.Equals("False", System.StringComparison.InvariantCultureIgnoreCase))// False
