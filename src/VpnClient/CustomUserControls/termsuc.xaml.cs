@@ -16,15 +16,15 @@ namespace VpnClient.CustomUserControls
         private void BtnBack_Click(object sender, RoutedEventArgs e)
         {
             // Every open winIndex returns to its menu, not only the first one.
-            foreach (Window winIndetType in Application.Current.Windows)
+            foreach (Window window in Application.Current.Windows)
             {
-                if (winIndetType.GetType() == typeof(VpnClient.Wpf.CustomWindows.winIndex))
+                if (window.GetType() == typeof(VpnClient.Wpf.CustomWindows.winIndex))
                 {
                     // One new Menu per window, as a WPF element can have only one parent; Clear
                     // runs first so the menu is the only child.
                     VpnClient.Wpf.CustomUserControls.Menu winMenu = new VpnClient.Wpf.CustomUserControls.Menu();
-                    ((VpnClient.Wpf.CustomWindows.winIndex)winIndetType).GridMenu.Children.Clear();
-                    ((VpnClient.Wpf.CustomWindows.winIndex)winIndetType).GridMenu.Children.Add(winMenu);
+                    ((VpnClient.Wpf.CustomWindows.winIndex)window).GridMenu.Children.Clear();
+                    ((VpnClient.Wpf.CustomWindows.winIndex)window).GridMenu.Children.Add(winMenu);
                 }
             }
         }
