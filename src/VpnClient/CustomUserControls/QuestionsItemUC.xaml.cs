@@ -77,8 +77,8 @@ namespace VpnClient.CustomUserControls
         private void RichHeaderFa_Loaded(object sender, RoutedEventArgs e)
         {
             
-            var c = sender as RichTextBox;
-            foreach (Block item in c.Document.Blocks)
+            var richTextBox = sender as RichTextBox;
+            foreach (Block item in richTextBox.Document.Blocks)
             {
                 item.TextAlignment = TextAlignment.Center;
                 item.BorderBrush = null;
@@ -88,8 +88,8 @@ namespace VpnClient.CustomUserControls
 
 
 
-            c.BorderThickness = new Thickness(0);
-            c.BorderBrush = null;
+            richTextBox.BorderThickness = new Thickness(0);
+            richTextBox.BorderBrush = null;
         }
 
         /// <summary>
@@ -98,12 +98,12 @@ namespace VpnClient.CustomUserControls
         /// </summary>
         private void RichTextBox_Loaded(object sender, RoutedEventArgs e)
         {
-            var c = sender as RichTextBox;
-            foreach (Block item in c.Document.Blocks)
+            var richTextBox = sender as RichTextBox;
+            foreach (Block item in richTextBox.Document.Blocks)
             {
                 item.TextAlignment= TextAlignment.Left;
-                c.BorderThickness = new Thickness(0);
-                c.BorderBrush = null;
+                richTextBox.BorderThickness = new Thickness(0);
+                richTextBox.BorderBrush = null;
 
             }
         }

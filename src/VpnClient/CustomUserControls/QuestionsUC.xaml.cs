@@ -42,12 +42,12 @@ namespace VpnClient.CustomUserControls
         private void myScroll_MouseWheel(object sender, MouseWheelEventArgs e)
         {
             e.Handled = true;
-            var e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
+            var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
             {
                 RoutedEvent = UIElement.MouseWheelEvent,
                 Source = e.Source
             };
-            myScroll.RaiseEvent(e2);
+            myScroll.RaiseEvent(eventArg);
         }
 
         /// <summary>
