@@ -27,11 +27,11 @@ namespace VpnClient.CustomUserControls
         /// </summary>
         private void BtnBack_Click(object sender, RoutedEventArgs e)
         {
-            foreach (Window f in Application.Current.Windows)
+            foreach (Window window in Application.Current.Windows)
             {
-                if (f.GetType()==typeof(VpnClient.Wpf.CustomWindows.winIndex))
+                if (window.GetType()==typeof(VpnClient.Wpf.CustomWindows.winIndex))
                 {
-                    winIndex index = (winIndex)f;
+                    winIndex index = (winIndex)window;
                     index.GridMenu.Children.Clear();
                     index.GridMenu.Children.Add(new VpnClient.Wpf.CustomUserControls.SettingUC());
                     index.GridFull.Visibility = Visibility.Collapsed;

@@ -94,9 +94,9 @@ namespace VpnClient.CustomUserControls
                              TxtIp.Text = ipAddrs.ToString();
                          }
                      }
-                     catch (Exception ee)
+                     catch (Exception ex)
                      {
-                         Utilitis.PublicClass.Log("logVpnWelvitro.txt", ee.Message);
+                         Utilitis.PublicClass.Log("logVpnWelvitro.txt", ex.Message);
                      }
                      TxtIp.Visibility = Visibility.Visible;
                      BorderImgCountry.Visibility = Visibility.Visible;
