@@ -32,7 +32,7 @@ namespace VpnClient.Wpf
 		/// Tick counter shared by every Check*IsConnected timer; each one resets it to 0 when it
 		/// stops.
 		/// </summary>
-		public static int isConnectService = 0;
+		public static int connectCheckTicks = 0;
 		private static DispatcherTimer timerDisConnect;
 		private static NetworkInterface networkInterfaceActive;
 		private static NetworkInterface[] allInterfaces;
@@ -273,23 +273,23 @@ namespace VpnClient.Wpf
 			winSplash.DispatcherTimers.Add(timerDisConnect);
 			timerDisConnect.Tick += (s, e) =>
 			{
-				if (isConnectService < 35 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
+				if (connectCheckTicks < 35 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
 				{
 					if (Cisco.CiscoIsConnect)
 					{
 						ChangeUiToConnected();
-						isConnectService = 0;
+						connectCheckTicks = 0;
 						timerDisConnect.Stop();
 						timerDisConnect.IsEnabled = false;
 					}
 					else
 					{
-						isConnectService++;
+						connectCheckTicks++;
 					}
 				}
 				else
 				{
-					isConnectService = 0;
+					connectCheckTicks = 0;
 					ChangeUiToUnConnected();
 					timerDisConnect.Stop();
 					timerDisConnect.IsEnabled = false;
@@ -390,23 +390,23 @@ namespace VpnClient.Wpf
 			winSplash.DispatcherTimers.Add(timerDisConnect);
 			timerDisConnect.Tick += (s, e) =>
 			{
-				if (isConnectService < 35 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
+				if (connectCheckTicks < 35 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
 				{
 					if (OpenConnect.OpenConnectIsConnected)
 					{
 						ChangeUiToConnected();
-						isConnectService = 0;
+						connectCheckTicks = 0;
 						timerDisConnect.Stop();
 						timerDisConnect.IsEnabled = false;
 					}
 					else
 					{
-						isConnectService++;
+						connectCheckTicks++;
 					}
 				}
 				else
 				{
-					isConnectService = 0;
+					connectCheckTicks = 0;
 					ChangeUiToUnConnected();
 					timerDisConnect.Stop();
 					timerDisConnect.IsEnabled = false;
@@ -446,24 +446,24 @@ namespace VpnClient.Wpf
 			winSplash.DispatcherTimers.Add(timerDisConnect);
 			timerDisConnect.Tick += (s, e) =>
 			{
-				if (isConnectService < 20 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
+				if (connectCheckTicks < 20 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
 				{
 					if (OpenVpn.openVPnIsConnect)
 					{
 						ChangeUiToConnected();
-						isConnectService = 0;
+						connectCheckTicks = 0;
 						timerDisConnect.Stop();
 						timerDisConnect.IsEnabled = false;
 					}
 					else
 					{
 
-						isConnectService++;
+						connectCheckTicks++;
 					}
 				}
 				else
 				{
-					isConnectService = 0;
+					connectCheckTicks = 0;
 					ChangeUiToUnConnected();
 					timerDisConnect.Stop();
 					timerDisConnect.IsEnabled = false;
@@ -516,23 +516,23 @@ namespace VpnClient.Wpf
 			winSplash.DispatcherTimers.Add(timerDisConnect);
 			timerDisConnect.Tick += (s, e) =>
 			{
-				if (isConnectService < 20 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
+				if (connectCheckTicks < 20 && Application.Current.Resources["StrThreadMustBeClose"] as string == "n")
 				{
 					if (Kerio.KerioIsConnect)
 					{
 						ChangeUiToConnected();
-						isConnectService = 0;
+						connectCheckTicks = 0;
 						timerDisConnect.Stop();
 						timerDisConnect.IsEnabled = false;
 					}
 					else
 					{
-						isConnectService++;
+						connectCheckTicks++;
 					}
 				}
 				else
 				{
-					isConnectService = 0;
+					connectCheckTicks = 0;
 					ChangeUiToUnConnected();
 					timerDisConnect.Stop();
 					timerDisConnect.IsEnabled = false;

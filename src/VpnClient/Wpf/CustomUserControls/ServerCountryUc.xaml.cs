@@ -285,20 +285,20 @@ namespace VpnClient.Wpf.CustomUserControls
                 Rowserver = (ServerRowUC)sender;
                 if (Settings.Default.En)
                 {
-                    ((ServerRowUC)sender).TxtRow2 = "";
-                    ((ServerRowUC)sender).NameServerFaB = "";
+                    Rowserver.TxtRow2 = "";
+                    Rowserver.NameServerFaB = "";
                 }
                 else
                 {
-                    ((ServerRowUC)sender).TxtRow = "";
-                    ((ServerRowUC)sender).NameServerEnB = "";
+                    Rowserver.TxtRow = "";
+                    Rowserver.NameServerEnB = "";
                 }
                 // Highlights the row of the saved server, matching either a regular address or a
                 // Binance IP.
-                if (Settings.Default.ServerAddres == ((ServerRowUC)sender).AddressServer || Settings.Default.ServerAddres == ((ServerRowUC)sender).IpServerB)
+                if (Settings.Default.ServerAddres == Rowserver.AddressServer || Settings.Default.ServerAddres == Rowserver.IpServerB)
                 {
-                    ((ServerRowUC)sender).bgColor = Application.Current.Resources["SolidColorOverlay"] as System.Windows.Media.SolidColorBrush;
-                    ((ServerRowUC)sender).isChbChecked = Visibility.Visible;
+                    Rowserver.bgColor = Application.Current.Resources["SolidColorOverlay"] as System.Windows.Media.SolidColorBrush;
+                    Rowserver.isChbChecked = Visibility.Visible;
 
                 
                     GoDownWithAnmation();

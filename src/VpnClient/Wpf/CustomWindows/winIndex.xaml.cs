@@ -314,7 +314,7 @@ namespace VpnClient.Wpf.CustomWindows
                         await Task.Run(() => _controller.Stop());
                         return;
                     }
-                    Vpns.isConnectService = 0;
+                    Vpns.connectCheckTicks = 0;
                     Vpns.ChangeUiToConnected();
                     BtnTelgramProxy.Visibility = Visibility.Visible;
                 }
@@ -353,7 +353,7 @@ namespace VpnClient.Wpf.CustomWindows
                 if (vpnPower == VpnState.Disconnected)
                 {
                     ResetCiscoNewLogs();
-                    Vpns.isConnectService = 0;
+                    Vpns.connectCheckTicks = 0;
                     ChangeToWatingToConnect();
                     cisco.Connect(VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].username, VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].password, VpnClient.Properties.Settings.Default.ServerAddres, "CiscoNewLogs.txt");
 
@@ -383,7 +383,7 @@ namespace VpnClient.Wpf.CustomWindows
             {
                 if (vpnPower == VpnState.Disconnected)
                 {
-                    Vpns.isConnectService = 0;
+                    Vpns.connectCheckTicks = 0;
                     ChangeToWatingToConnect();
 
                     bool IsOpenConnect = await VpnClient.Utilities.OpenConnect.Connect(VpnClient.Properties.Settings.Default.ServerAddres, VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].username, VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].password);
@@ -436,7 +436,7 @@ namespace VpnClient.Wpf.CustomWindows
             {
                 if (vpnPower == VpnState.Disconnected)
                 {
-                    Vpns.isConnectService = 0;
+                    Vpns.connectCheckTicks = 0;
                     ChangeToWatingToConnect();
 
                     bool IsKerio = await VpnClient.Utilitis.Kerio.Create(VpnClient.Properties.Settings.Default.ServerAddres, VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].username, VpnClient.Wpf.CustomWindows.winSplash.Users[0].userList[0].password);
